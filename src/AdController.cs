@@ -81,7 +81,7 @@ public class AdController : MonoBehaviour
             interstitial.Destroy();
         }
 
-        SceneManager.LoadScene("Menu3d");
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Menu3d");
     }
 
     private void Interstitial_OnAdClosed(object sender, EventArgs e)
@@ -124,11 +124,11 @@ public class AdController : MonoBehaviour
         if (LevelRequested >= 0)
         {
             Debug.Log("Level Requested: " + LevelRequested);
-            SceneManager.LoadScene(LevelRequested);
+            UnityEngine.SceneManagement.SceneManager.LoadScene(LevelRequested);
         }
         else // Load Main Menu
         {
-            SceneManager.LoadScene("Menu3d");
+            UnityEngine.SceneManagement.SceneManager.LoadScene("Menu3d");
         }
     }
 }

@@ -285,7 +285,7 @@ public class PassengerSpawn : MonoBehaviour
 		Spawn = false;
 		SetSpawn();
 		AchievementStatus.EarnAchievements("Baby Steps");
-		if (SceneManager.GetActiveScene().name == "Subway")
+		if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Subway")
 		{
 			if (!AchievementStatus.SubwayStationCounted)
 			{
@@ -297,39 +297,39 @@ public class PassengerSpawn : MonoBehaviour
 		{
 			AchievementStatus.EarnAchievements("Subway Surfer");
 		}
-		if (SceneManager.GetActiveScene().name == "FarmLand")
+		if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "FarmLand")
 		{
 			AchievementStatus.PassengerFarmLand = true;
 		}
-		if (SceneManager.GetActiveScene().name == "MountainTrail")
+		if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "MountainTrail")
 		{
 			AchievementStatus.PassengerMountainTrail = true;
 		}
-		if (SceneManager.GetActiveScene().name == "AirportRun")
+		if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "AirportRun")
 		{
 			AchievementStatus.PassengerAirportRun = true;
 		}
-		if (SceneManager.GetActiveScene().name == "City")
+		if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "City")
 		{
 			AchievementStatus.PassengerCity = true;
 		}
-		if (SceneManager.GetActiveScene().name == "Desert")
+		if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Desert")
 		{
 			AchievementStatus.PassengerDesert = true;
 		}
-		if (SceneManager.GetActiveScene().name == "EnglishCountry")
+		if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "EnglishCountry")
 		{
 			AchievementStatus.PassengerEnglishCountry = true;
 		}
-		if (SceneManager.GetActiveScene().name == "IndianScene")
+		if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "IndianScene")
 		{
 			AchievementStatus.PassengerIndianScene = true;
 		}
-		if (SceneManager.GetActiveScene().name == "Metro")
+		if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Metro")
 		{
 			AchievementStatus.PassengerMetro = true;
 		}
-		if (SceneManager.GetActiveScene().name == "Subway")
+		if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Subway")
 		{
 			AchievementStatus.PassengerSubway = true;
 		}

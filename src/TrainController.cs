@@ -310,7 +310,7 @@ public class TrainController : MonoBehaviour
 
         if (!IsOppositeTrain)
         {
-            Scene currentScene = SceneManager.GetActiveScene();
+            Scene currentScene = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
             Analytics.CustomEvent("StartLevel", new Dictionary<string, object>
                 {
                     { "Scene", currentScene.name }
@@ -737,7 +737,7 @@ public class TrainController : MonoBehaviour
 
         // Counts subway stops toward an achievement before the distance test, so a stop that
         // spawns no passenger still counts.
-        if (SceneManager.GetActiveScene().name == "Subway")
+        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Subway")
         {
             AchievementStatus.SubwayStationCount = AchievementStatus.SubwayStationCount + 1;
         }
@@ -1840,7 +1840,7 @@ public class TrainController : MonoBehaviour
         if (!IsOppositeTrain)
         {
 
-            if (SceneManager.GetActiveScene().name == "KidsScene")
+            if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "KidsScene")
             {
                 AchievementStatus.EarnAchievements("Short Stumpy Funnel");
             }
@@ -1858,7 +1858,7 @@ public class TrainController : MonoBehaviour
                     if (SplineCurvy.Spline.name == "MainSpline" && SplineCurvy.Distance < 50f && SplineCurvy.Dir == 1)
                     {
                         //Main Spline
-                        if (SceneManager.GetActiveScene().name != "CustomEnvironment")
+                        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "CustomEnvironment")
                         {
                             AchievementStatus.EarnAchievements("Completioner");
 
@@ -1874,7 +1874,7 @@ public class TrainController : MonoBehaviour
                 {
                     if (SplineCurvy.Spline.name == "MainSpline" && SplineCurvy.Distance < 50f && SplineCurvy.Dir == 1)
                     {
-                        if (SceneManager.GetActiveScene().name == "Desert")
+                        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Desert")
                         {
                             AchievementStatus.EarnAchievements("More Sand");
                         }
@@ -1882,7 +1882,7 @@ public class TrainController : MonoBehaviour
 
                     if (SplineCurvy.Spline.name == "MainSpline" && SplineCurvy.Distance < 50f && SplineCurvy.Dir == 1)
                     {
-                        if (SceneManager.GetActiveScene().name == "EnglishCountry")
+                        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "EnglishCountry")
                         {
                             AchievementStatus.EarnAchievements("More Tea");
                         }
@@ -1890,56 +1890,56 @@ public class TrainController : MonoBehaviour
 
                     if (SplineCurvy.Spline.name == "MainSpline" && SplineCurvy.Distance < 50f && SplineCurvy.Dir == 1)
                     {
-                        if (SceneManager.GetActiveScene().name == "FarmLand")
+                        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "FarmLand")
                         {
                             AchievementStatus.EarnAchievements("More Farms");
                         }
                     }
                     if (SplineCurvy.Spline.name == "MainSpline" && SplineCurvy.Distance < 50f && SplineCurvy.Dir == 1)
                     {
-                        if (SceneManager.GetActiveScene().name == "Metro")
+                        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Metro")
                         {
                             AchievementStatus.EarnAchievements("More Boats");
                         }
                     }
                     if (SplineCurvy.Spline.name == "MainSpline" && SplineCurvy.Distance < 50f && SplineCurvy.Dir == 1)
                     {
-                        if (SceneManager.GetActiveScene().name == "City")
+                        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "City")
                         {
                             AchievementStatus.EarnAchievements("More City");
                         }
                     }
                     if (SplineCurvy.Spline.name == "MainSpline" && SplineCurvy.Distance < 50f && SplineCurvy.Dir == 1)
                     {
-                        if (SceneManager.GetActiveScene().name == "MountainTrail")
+                        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "MountainTrail")
                         {
                             AchievementStatus.EarnAchievements("More Mountains");
                         }
                     }
                     if (SplineCurvy.Spline.name == "MainSpline" && SplineCurvy.Distance < 50f && SplineCurvy.Dir == 1)
                     {
-                        if (SceneManager.GetActiveScene().name == "IndianScene")
+                        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "IndianScene")
                         {
                             AchievementStatus.EarnAchievements("More India");
                         }
                     }
                     if (SplineCurvy.Spline.name == "MainSpline" && SplineCurvy.Distance < 50f && SplineCurvy.Dir == 1)
                     {
-                        if (SceneManager.GetActiveScene().name == "Subway")
+                        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Subway")
                         {
                             AchievementStatus.EarnAchievements("More Tunnels");
                         }
                     }
                     if (SplineCurvy.Spline.name == "MainSpline" && SplineCurvy.Distance < 50f && SplineCurvy.Dir == 1)
                     {
-                        if (SceneManager.GetActiveScene().name == "AirportRun")
+                        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "AirportRun")
                         {
                             AchievementStatus.EarnAchievements("More Planes");
                         }
                     }
                     if (SplineCurvy.Spline.name == "MainSpline" && SplineCurvy.Distance < 50f && SplineCurvy.Dir == 1)
                     {
-                        if (SceneManager.GetActiveScene().name == "KidsScene")
+                        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "KidsScene")
                         {
                             AchievementStatus.EarnAchievements("More Toys");
                         }

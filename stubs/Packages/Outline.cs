@@ -1,0 +1,9 @@
+// Stand-in for the outline effect package (cakeslice.Outline). Plain: an outline is drawing only.
+namespace cakeslice
+{
+    public class Outline : UnityEngine.MonoBehaviour
+    {
+        public int color;
+        public void RemoveOutline() => enabled = false;
+    }
+}
