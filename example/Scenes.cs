@@ -67,7 +67,7 @@ public static class Scenes
 
     static bool Blankable(Type t) =>
         t == typeof(Transform) || t == typeof(GameObject) || t == typeof(GUIStyle) || t == typeof(Text) || t == typeof(Slider)
-        || typeof(Component).IsAssignableFrom(t) && t.Assembly == typeof(GameObject).Assembly && t != typeof(Canvas)
+        || typeof(Component).IsAssignableFrom(t) && t.Namespace != null && t.Namespace.StartsWith("UnityEngine") && t != typeof(Canvas)
         || typeof(UnityEngine.Object).IsAssignableFrom(t) && !typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject);
 
     static object Blank(Type t, string name, Transform parent)
@@ -183,15 +183,15 @@ public static class Scenes
         var signal = Add<SignalSwitcher>("Signal", null, new Vector3(200, 0, 165));
         signal.SignalRed = Make("SignalRed", signal.transform).transform;
         signal.SignalGreen = Make("SignalGreen", signal.transform).transform;
-        var signalNew = Add<SignalSwitcherNew>("SignalNew", null, new Vector3(100, 0, 165));
+        var signalNew = Add<SignalSwitcherNew>("SignalNew", null, new Vector3(180, 0, 165));
         signalNew.RedLight = Make("RedLight", signalNew.transform);
         signalNew.GreenLight = Make("GreenLight", signalNew.transform);
         signalNew.Signals = new[] { signalNew.RedLight, signalNew.GreenLight, Make("YellowLight", signalNew.transform) };
 
         // Rail crossing on the top straight with a road car driving across it
         var crossing = Add<RailCrossing>("RailCrossing", null, new Vector3(300, 0, 160));
-        CurvySpline road = Spline("RoadSpline", true, new Vector3(300, 0, 100), new Vector3(300, 0, 220), new Vector3(340, 0, 220), new Vector3(340, 0, 100));
-        var roadCar = Make("RoadCar", null, new Vector3(300, 0, 100));
+        CurvySpline road = Spline("RoadSpline", true, new Vector3(300, 0, 135), new Vector3(300, 0, 185), new Vector3(340, 0, 185), new Vector3(340, 0, 135));
+        var roadCar = Make("RoadCar", null, new Vector3(300, 0, 135));
         var roadWalker = roadCar.AddComponent<SplineWalker>();
         roadWalker.Spline = road;
         roadWalker.Speed = 5f;
@@ -343,11 +343,12 @@ public static class Scenes
             passengers.minWait = 2;
             passengers.maxWait = 4;
             FillBlanks(passengers, null, "DoorBlockers");
+            var prefabs = Make("PassengerPrefabs", null);
+            prefabs.SetActive(false);
             foreach (GameObject prefab in new[] { passengers.PassengerPrefab, passengers.Passenger2Prefab, passengers.Passenger3Prefab, passengers.Passenger4Prefab, passengers.Passenger5Prefab, passengers.Passenger6Prefab })
             {
                 prefab.tag = "Passenger";
-                prefab.transform.SetParent(null);
-                prefab.SetActive(false);
+                prefab.transform.SetParent(prefabs.transform);
             }
         }
 
@@ -374,6 +375,9 @@ public static class Scenes
         }
         else mainCamera.tag = "Untagged";
         FillBlanks(tc, new Dictionary<string, int> { { "TrainCameras", 7 } }, "SubwayStart", "SubwayExit", "OppositeEngine", "StationTriggers");
+        // Tenders and B units show only with the engines that pull them
+        foreach (FieldInfo f in typeof(TrainController).GetFields().Where(f => f.FieldType == typeof(Transform) && (f.Name.Contains("Tender") || f.Name.StartsWith("EmdF9B"))))
+            ((Transform)f.GetValue(tc)).gameObject.SetActive(false);
         return new LevelTrain { Controller = tc, Doubles = doubles, Cars = cars };
     }
 
@@ -530,6 +534,6 @@ public static class Scenes
         follow.startingPosition = editor.StartingPrefabPos;
         follow.TrackModifier = true;
         editor.followCamera = follow;
-        FillBlanks(editor);
+        FillBlanks(editor, null, "CurrentItem");
     }
 }

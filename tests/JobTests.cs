@@ -1,0 +1,381 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>One test a job, played through the example's scenes as a player would.</summary>
+public class JobTests : GameTest
+{
+    static TrainController Start(string scene = "FarmLand")
+    {
+        Host.Start(scene);
+        return Scenes.Current.Train;
+    }
+
+    static void Press(string key, int times = 1)
+    {
+        for (int i = 0; i < times; i++) Host.Run("key " + key);
+    }
+
+    [Fact]
+    public void Job01_DriveReverseBrakeAndRestartWithTheCarsBehind()
+    {
+        TrainController train = Start();
+        Press("d", 3);
+        Assert.Equal(3f, train.SplineCurvy.Speed);
+        Host.Wait(5);
+        Assert.True(train.SplineCurvy.Distance > 160);
+        Assert.Equal(train.SplineCurvy.Distance - 7.85f, train.Carts[0].Distance, 0);
+        Assert.Equal(train.Carts[0].Distance - 7.85f, train.Carts[1].Distance, 0);
+
+        Host.Run("click GUIController.Breaks");
+        Host.Wait(2);
+        Assert.Equal(0f, train.SplineCurvy.Speed);
+        Host.Run("click GUIController.Breaks");
+        Host.Wait(4);
+        Assert.Equal(3f, train.SplineCurvy.Speed);
+
+        Press("a", 6);
+        Host.Wait(1);
+        float before = train.SplineCurvy.Distance;
+        Host.Wait(2);
+        Assert.True(train.SplineCurvy.Speed < 0 && train.SplineCurvy.Distance < before);
+    }
+
+    [Fact]
+    public void Job02_ChangeEngineAndCarsWithTheDriverHiddenInTheCab()
+    {
+        TrainController train = Start();
+        var driver = Object.FindObjectOfType<DriverController>();
+        Assert.True(driver.DriverModels[0].activeSelf);
+        Press("w");
+        Assert.Equal(10, train.SelectedEngine);
+        Assert.Equal(new[] { 10 }, Enumerable.Range(0, 60).Where(i => train.Engines[i].gameObject.activeSelf));
+        Press("c");
+        Assert.Equal(2, train.CarIndex);
+        Assert.True(train.RussianCoachesYellow[0].gameObject.activeInHierarchy || train.CarIndex == 2);
+        Host.Run("click GUIController.ChangeCamera");
+        Assert.True(train.InsideCab);
+        Assert.False(driver.DriverModels[0].activeSelf);
+    }
+
+    [Fact]
+    public void Job03_CameraViewsWalkInsideCoachRearGroundFrontTopOutside()
+    {
+        TrainController train = Start();
+        var views = new[] { ("Inside", "CameraSD70"), ("Rear", "CameraRear"), ("Ground", "GroundCamera"), ("Front Camera", "FrontCamera"), ("Top Camera", "TopCamera"), ("Outside", "CameraMain") };
+        foreach (var (text, camera) in views)
+        {
+            Host.Run("click GUIController.ChangeCamera");
+            Assert.Contains("CameraText=" + text, Host.Screen());
+            Assert.Contains("camera: " + camera, Host.Screen());
+        }
+    }
+
+    [Fact]
+    public void Job04_WeatherCyclesAndLightsToggle()
+    {
+        Start();
+        GUIController gui = Scenes.Current.Gui;
+        Host.Run("click GUIController.ToggleWeather");
+        Assert.Equal("Rain", gui.WeatherText.text);
+        Assert.True(gui.RainObjects[0].activeSelf);
+        Host.Run("click GUIController.ToggleWeather");
+        Assert.Equal("Night", gui.WeatherText.text);
+        Assert.Same(gui.nightMaterial, RenderSettings.skybox);
+        Host.Run("click GUIController.ToggleWeather");
+        Assert.Equal("Rain", gui.WeatherText.text);
+        Host.Run("click GUIController.ToggleWeather");
+        Assert.Equal("Day", gui.WeatherText.text);
+        Assert.Same(gui.dayMaterial, RenderSettings.skybox);
+        Assert.True(AchievementStatus.isAchievementEarned("Weather Man"));
+
+        Light light = GameObject.FindGameObjectWithTag("TrainLight").GetComponent<Light>();
+        Host.Run("click GUIController.ToggleLights");
+        Assert.True(light.enabled);
+        Host.Run("key n");
+        Assert.Equal("Night", gui.WeatherText.text);
+    }
+
+    [Fact]
+    public void Job05_EngineSoundFollowsSpeedAndHornAndBellPlay()
+    {
+        TrainController train = Start();
+        SoundManager sound = train.MySoundManager[train.SelectedEngine];
+        Assert.Same(sound.IdleSound, sound.GetComponent<AudioSource>().clip);
+        Press("d", 3);
+        Assert.Same(sound.SlowSound, sound.GetComponent<AudioSource>().clip);
+        Press("d", 17);
+        Assert.Same(sound.FastSound, sound.GetComponent<AudioSource>().clip);
+        Press("ctrl");
+        Assert.Same(sound.HornSound, sound.HornSoundSource.lastOneShot);
+        Press("b");
+        Assert.Same(sound.BellSound, sound.HornSoundSource.lastOneShot);
+    }
+
+    [Fact]
+    public void Job06_UncoupledCarsStayAndCoupleAgainWhenDrivenOnto()
+    {
+        TrainController train = Start();
+        Press("d", 5);
+        Host.Wait(2);
+        Host.Run("click CoupleController.ToggleCouple");
+        float left = train.Carts[0].Distance;
+        Host.Wait(3);
+        Assert.Equal(left, train.Carts[0].Distance, 1);
+        Assert.True(train.SplineCurvy.Distance > left + 20);
+        Press("a", 10);
+        Host.Wait(15);
+        Assert.True(train.GetComponent<CoupleController>().IsCoupled);
+        Assert.True(train.Carts[0].Distance < left - 1);
+    }
+
+    [Fact]
+    public void Job07_PointsSendTheTrainOntoTheUpperTrack()
+    {
+        TrainController train = Start();
+        Host.Run("click ConnectionController.ToggleTrack");
+        Press("d", 10);
+        Host.Wait(20);
+        Assert.Equal("UpperSpline", train.SplineCurvy.Spline.name);
+        Host.Wait(3);
+        Assert.Equal("UpperSpline", train.Carts[0].Spline.name);
+    }
+
+    [Fact]
+    public void Job08_DerailOnACurveAtTopSpeedAndRecover()
+    {
+        TrainController train = Start();
+        int crashes = TrainController.Crashes;
+        Press("d", 40);
+        Host.Wait(6);
+        Assert.False(train.SplineCurvy.enabled);
+        Assert.Contains("labels: Derailed!", Host.Screen());
+        Assert.Equal(crashes + 1, TrainController.Crashes);
+        Host.Wait(5);
+        Assert.True(train.SplineCurvy.enabled);
+        Assert.DoesNotContain("Derailed!", Host.Screen());
+    }
+
+    [Fact]
+    public void Job09_PassengersBoardAtTheStationWithTheDoorOpen()
+    {
+        Start();
+        Host.Wait(5);
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Passenger"));
+        Host.Run("click TrainController.ToggleDoorOpen");
+        Host.Wait(5);
+        Assert.NotEmpty(GameObject.FindGameObjectsWithTag("Passenger"));
+    }
+
+    [Fact]
+    public void Job10_DoubleEngineShowsOrFallsBackToOff()
+    {
+        TrainController train = Start();
+        var doubles = Object.FindObjectOfType<DoubleEngineController>();
+        Press("w", 3);
+        Assert.Equal(12, train.SelectedEngine);
+        Host.Run("click DoubleEngineController.ToggleDoubleEngine");
+        Assert.True(doubles.DoubleEngineEnabled);
+        Assert.True(doubles.DoubleEngines[12].gameObject.activeSelf);
+        Press("w");
+        Host.Run("click DoubleEngineController.ToggleDoubleEngine");
+        Assert.False(doubles.DoubleEngineEnabled);
+    }
+
+    [Fact]
+    public void Job11_ShuntingCarCouplesAndFollows()
+    {
+        TrainController train = Start("Shunting1");
+        var car = GameObject.Find("ShuntingCar0").GetComponent<ShuntingController>();
+        Press("d", 5);
+        Host.Wait(15);
+        Assert.True(car.BackCoupledToTrain);
+        float gap = car.MyWalker.Distance - train.SplineCurvy.Distance;
+        Host.Wait(3);
+        Assert.Equal(gap, car.MyWalker.Distance - train.SplineCurvy.Distance, 1);
+    }
+
+    [Fact]
+    public void Job12_SignalsTurnRedAsTheTrainPassesAndGreenAfter()
+    {
+        TrainController train = Start();
+        var signal = Object.FindObjectOfType<SignalSwitcher>();
+        var signalNew = Object.FindObjectOfType<SignalSwitcherNew>();
+        train.SplineCurvy.Distance = 840;
+        Press("d", 5);
+        Host.Wait(8);
+        Assert.True(signal.SignalRed.gameObject.activeSelf && !signal.SignalGreen.gameObject.activeSelf);
+        Assert.True(signalNew.RedLight.activeSelf && !signalNew.GreenLight.activeSelf);
+        Host.Run("click GUIController.Breaks");
+        Host.Wait(25);
+        Assert.True(signal.SignalGreen.gameObject.activeSelf && signalNew.GreenLight.activeSelf);
+    }
+
+    [Fact]
+    public void Job13_RoadCarStandsWhileTheTrainIsAtTheCrossing()
+    {
+        TrainController train = Start();
+        var road = Object.FindObjectOfType<CarRailCrossingController>();
+        Host.Wait(1);
+        Assert.Equal(5f, road.myWalker.Speed);
+        train.SplineCurvy.Distance = 750;
+        Host.Wait(1);
+        Assert.Equal(0f, road.myWalker.Speed);
+        train.SplineCurvy.Distance = 150;
+        Host.Wait(1);
+        Assert.Equal(5f, road.myWalker.Speed);
+    }
+
+    [Fact]
+    public void Job14_ScenerySeenNearAndFencesGoneBelowHigh()
+    {
+        Start();
+        Host.Wait(1);
+        Assert.True(GameObject.Find("TreeNear") != null);
+        Assert.Null(GameObject.Find("TreeFar"));
+        Assert.Equal(0, GameObject.Find("Fences").transform.childCount);
+
+        PlayerPrefs.SetString("PerformanceLevel", "High");
+        Start();
+        Host.Wait(1);
+        Assert.True(GameObject.Find("FenceNear").activeSelf);
+        Assert.Null(GameObject.Find("FenceFar"));
+    }
+
+    [Fact]
+    public void Job15_EditorPlacesUndoesSavesAndReloadsItemsAndTerrain()
+    {
+        Host.Start("Menu3d");
+        Host.Run("click TrackSelector.NextTrack");
+        Host.Run("click TrackSelector.StartCustomizationLevel");
+        Host.Frames(2);
+        Assert.Equal("CustomEnvironment", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        var editor = Object.FindObjectOfType<CustomEnvironment>();
+        Assert.Equal(1, editor.TrackIndex);
+
+        foreach (var x in new[] { 600, 700 })
+        {
+            Host.Run($"mouse {x} 300 down");
+            Host.Run($"mouse {x} 300 hold");
+            Host.Run($"mouse {x} 300 up");
+        }
+        Assert.Equal(2, editor.PlacedObjectsPosition.Count);
+        Host.Run("click CustomEnvironment.UndoPlacement");
+        Assert.Single(editor.PlacedObjectsPosition);
+
+        Host.Run("click CustomEnvironment.ToggleTerrainEditMode");
+        Host.Run("mouse 640 300 down");
+        Host.Wait(1);
+        Host.Run("mouse 640 300 up");
+        Host.Run("click CustomEnvironment.ToggleTerrainEditMode");
+        Assert.Contains(Enumerable.Range(0, 256 * 256), i => PlayerPrefs.GetFloat("TER2-" + i / 256 + "-" + i % 256) > 0);
+
+        Host.Run("click CustomEnvironment.ToggleEditPlayMode");
+        Host.Frames(2);
+        Assert.False(editor.EditMode);
+        Host.Run("scene CustomEnvironment");
+        editor = Object.FindObjectOfType<CustomEnvironment>();
+        Assert.Single(editor.PlacedObjectsPosition);
+        Assert.Single(editor.EnvironmentParentObject.GetComponentsInChildren<ModifyPrefab>());
+    }
+
+    [Fact]
+    public void Job16_ClearAllEnvironmentsRemovesSavedPlacements()
+    {
+        PlayerPrefsX.SetVector3("PlacedObjectsPosition0-1", Vector3.one);
+        PlayerPrefs.SetString("TrackMarkerSplineName0-1", "MainSpline");
+        Host.Start("Menu3d");
+        Host.Run("click TrackSelector.ClearAllEnvironments");
+        Assert.False(PlayerPrefs.HasKey("PlacedObjectsPosition0-1"));
+        Assert.False(PlayerPrefs.HasKey("TrackMarkerSplineName0-1"));
+    }
+
+    [Fact]
+    public void Job17_AdSceneGoesOnToTheRequestedLevelOrTheMenu()
+    {
+        Host.Start("AdScene");
+        Assert.Equal("Menu3d", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        PlayerPrefs.SetInt("LevelRequested", 2);
+        Host.Run("scene AdScene");
+        Assert.Equal("Metro", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void Job18_ScoreCrashesAndDistanceShownAndPosted()
+    {
+        PlayerPrefs.SetInt("Crashes", 3);
+        PlayerPrefs.SetInt("DistanceTraveled", 100);
+        Host.Start("Menu3d");
+        Assert.Contains("CrashesText=Crashes:3", Host.Screen());
+        Assert.Contains("DistanceText=Distance:100 km", Host.Screen());
+        Host.Run("click ShareScore.PostAllScores");
+        Assert.Equal(3, GooglePlayGames.PlayGamesPlatform.Instance.Reported.Count);
+
+        PlayerPrefs.SetString("Metric", "False");
+        Host.Run("scene Menu3d");
+        Assert.Contains("DistanceText=Distance:62 mi", Host.Screen());
+    }
+
+    [Fact]
+    public void Job19_AchievementsAndEngineRecordsAreKept()
+    {
+        TrainController train = Start();
+        Host.Run("click CoupleController.ToggleCouple");
+        Assert.True(AchievementStatus.isAchievementEarned("Decoupler"));
+        Host.Run("click GUIController.ChangeCamera");
+        Assert.Equal("True", PlayerPrefs.GetString("ACInsideEngine9"));
+
+        EngineInfo info = train.TrainInformation.TrainInformation[9];
+        info.Inside = false;
+        info.LoadEngineInfo();
+        Assert.True(info.Inside);
+
+        PlayerPrefs.Reload();
+        AchievementStatus.InitiateAchievements();
+        Assert.True(AchievementStatus.isAchievementEarned("Decoupler"));
+    }
+
+    [Fact]
+    public void Job20_BackToMenuSavesAndLoadsTheMenu()
+    {
+        TrainController train = Start();
+        Press("d", 10);
+        Host.Wait(30);
+        Press("escape");
+        Assert.Equal("Menu3d", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal((int)TrainController.DistanceTraveled, PlayerPrefs.GetInt("DistanceTraveled"));
+        PlayerPrefs.Reload();
+        Assert.True(PlayerPrefs.HasKey("Crashes") && PlayerPrefs.HasKey("Score"));
+    }
+
+    [Fact]
+    public void Job21_SceneHelpersOnTheFirstFrame()
+    {
+        Start();
+        Assert.Equal(System.DateTime.Now.Month == 12 || System.DateTime.Now.Month == 1 && System.DateTime.Now.Day < 4, GameObject.Find("ChristmasTree") != null);
+        Assert.Equal(new Vector3(16.5f, 5, 17), GameObject.Find("Flag").transform.position);
+        var buildings = GameObject.Find("Buildings");
+        Assert.Equal(3, buildings.GetComponent<MeshFilter>().mesh.combined.Count);
+        Assert.Null(GameObject.Find("Building0"));
+        Assert.Equal(Screen.width, GameObject.Find("Splash").GetComponent<GUITexture>().pixelInset.width);
+    }
+
+    [Fact]
+    public void Job22_OppositeTrainMirrorsTheEngineAndLevelStartIsReported()
+    {
+        int sent = UnityEngine.Analytics.Analytics.Sent.Count;
+        TrainController train = Start();
+        Assert.False(Scenes.Current.OppositeTrain.gameObject.activeSelf);
+        Assert.Equal("FarmLand", UnityEngine.Analytics.Analytics.Sent.Last().data["Scene"]);
+        Assert.Equal(sent + 1, UnityEngine.Analytics.Analytics.Sent.Count);
+
+        PlayerPrefs.SetString("OppositeTrain", "True");
+        train = Start();
+        TrainController opposite = Scenes.Current.OppositeTrain;
+        Assert.True(opposite.gameObject.activeSelf);
+        Press("w");
+        Host.Frames(1);
+        Assert.Equal(train.SelectedEngine, opposite.SelectedEngine);
+    }
+}
