@@ -42,7 +42,10 @@ public static class Host
                 Input.Press(Input.KeyFromName(string.Join(" ", words.Skip(1))));
                 break;
             case "button":
+                // A pad button is polled every 0.1 s, so it is held a little longer than that
                 Input.PressButton(words[1]);
+                Wait(0.12f);
+                Input.ReleaseButton(words[1]);
                 break;
             case "click":
                 Click(words[1]);

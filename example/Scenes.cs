@@ -222,7 +222,7 @@ public static class Scenes
         ground.GetComponent<SplatTest>().Ground = ground.GetComponent<Terrain>();
         Make("Smoke", train.Controller.transform, new Vector3(0, 4, 2), "SmokeLarge", typeof(ParticleSystem));
 
-        if (name == "Shunting1") BuildShuntingCars(train, main);
+        if (name == "Shunting1") BuildShuntingCars(train.Controller, main);
         return parts;
     }
 
@@ -415,26 +415,24 @@ public static class Scenes
     }
 
     /// <summary>Shunting1: three shunting cars stand on the main track ahead of the train.</summary>
-    static void BuildShuntingCars(LevelTrain train, CurvySpline main)
+    public static void BuildShuntingCars(TrainController train, CurvySpline main)
     {
-        var spacers = new List<FlexibleCarSpacer>();
         for (int i = 0; i < 3; i++)
         {
             var car = Make("ShuntingCar" + i, null, default, "ShuntingCar");
             var walker = Walker(car, main, 200f + 10.2f * i);
             var spacer = car.AddComponent<FlexibleCarSpacer>();
             spacer.MyWalker = walker;
-            spacer.MyTrainController = train.Controller;
+            spacer.MyTrainController = train;
             spacer.MyWidth = 10f;
             spacer.RearCoupler = Make("RearCoupler", car.transform, new Vector3(0, 0, -5)).transform;
             spacer.FrontCoupler = Make("FrontCoupler", car.transform, new Vector3(0, 0, 5)).transform;
             var shunting = car.AddComponent<ShuntingController>();
             shunting.MyWalker = walker;
-            shunting.MyTrainController = train.Controller;
-            shunting.MyCoupleController = train.Controller.GetComponent<CoupleController>();
+            shunting.MyTrainController = train;
+            shunting.MyCoupleController = train.GetComponent<CoupleController>();
             shunting.MyFlexibleCarSpacer = spacer;
             shunting.FrontCoupleDistance = 0.5f;
-            spacers.Add(spacer);
         }
     }
 

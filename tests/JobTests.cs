@@ -51,9 +51,9 @@ public class JobTests : GameTest
         Press("w");
         Assert.Equal(10, train.SelectedEngine);
         Assert.Equal(new[] { 10 }, Enumerable.Range(0, 60).Where(i => train.Engines[i].gameObject.activeSelf));
+        Assert.True(train.FreightCars[0].gameObject.activeSelf && !train.AmtrakCoaches[0].gameObject.activeSelf);
         Press("c");
-        Assert.Equal(2, train.CarIndex);
-        Assert.True(train.RussianCoachesYellow[0].gameObject.activeInHierarchy || train.CarIndex == 2);
+        Assert.True(train.Subways[0].gameObject.activeSelf && !train.FreightCars[0].gameObject.activeSelf);
         Host.Run("click GUIController.ChangeCamera");
         Assert.True(train.InsideCab);
         Assert.False(driver.DriverModels[0].activeSelf);

@@ -12,6 +12,7 @@ public abstract class GameTest
         File.Delete(UnityEngine.PlayerPrefs.FilePath);
         UnityEngine.PlayerPrefs.Reload();
         AchievementStatus.Initiated = false;
+        UnityEngine.Input.ResetInputAxes();
         foreach (UnityEngine.GameObject g in UnityEngine.Engine.AllObjects()) UnityEngine.Object.DestroyImmediate(g);
     }
 }

@@ -84,12 +84,12 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance)
         {
             hit = default;
-            float best = maxDistance;
+            float best = maxDistance + 1e-3f;
             foreach (Collider c in Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Collider>()))
             {
                 if (!c.enabled) continue;
                 float d = c.bounds.Intersect(ray);
-                if (d >= 0 && d <= best) { best = d; hit = new RaycastHit { point = ray.GetPoint(d), distance = d, collider = c }; }
+                if (d >= 0 && d < best) { best = d; hit = new RaycastHit { point = ray.GetPoint(d), distance = d, collider = c }; }
             }
             return hit.collider != null;
         }

@@ -89,7 +89,6 @@ namespace UnityEngine
             Time.time += dt;
             Time.timeSinceLevelLoad += dt;
             Time.frameCount++;
-            Input.BeginFrame();
             var live = Behaviours();
             foreach (MonoBehaviour b in live)
                 if (!b.started && Runs(b)) { b.started = true; Call(b, "Start"); }

@@ -46,7 +46,7 @@ namespace UnityEngine
         public static Touch[] touches = new Touch[0];
         public static string[] joystickNames = new string[0];
 
-        /// <summary>Presses a key for the next frame (down and held); Release lets it go.</summary>
+        /// <summary>Presses a key for the next frame (down and held); Release lets it go. A pad button stays held until ReleaseButton.</summary>
         public static void Press(KeyCode key) { down.Add(key); held.Add(key); }
         public static void Release(KeyCode key) { if (held.Remove(key)) up.Add(key); }
         public static void PressButton(string name) { buttonsDown.Add(name); buttonsHeld.Add(name); }
@@ -61,12 +61,19 @@ namespace UnityEngine
             mouseHeld[button] = pressed;
         }
 
-        internal static void BeginFrame() { }
+        /// <summary>Lets go of every key, button, axis, touch and the mouse.</summary>
+        public static void ResetInputAxes()
+        {
+            held.Clear(); buttonsHeld.Clear(); axes.Clear();
+            Array.Clear(mouseHeld, 0, 3);
+            touches = new Touch[0];
+            EndFrame();
+        }
+
         internal static void EndFrame()
         {
             foreach (KeyCode k in down.ToList()) held.Remove(k);
             down.Clear(); up.Clear();
-            foreach (string b in buttonsDown.Where(b => b != "MouseClick").ToList()) buttonsHeld.Remove(b);
             buttonsDown.Clear(); buttonsUp.Clear();
             Array.Clear(mouseDown, 0, 3); Array.Clear(mouseUp, 0, 3);
             touches = touches.Where(t => t.phase != TouchPhase.Ended).Select(t => { t.phase = TouchPhase.Stationary; t.deltaPosition = Vector2.zero; return t; }).ToArray();

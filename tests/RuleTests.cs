@@ -1,0 +1,188 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>The rules, branches and error paths the jobs rest on.</summary>
+public class RuleTests : GameTest
+{
+    static TrainController Start(string scene = "FarmLand")
+    {
+        Host.Start(scene);
+        return Scenes.Current.Train;
+    }
+
+    static void Press(string key, int times = 1)
+    {
+        for (int i = 0; i < times; i++) Host.Run("key " + key);
+    }
+
+    [Fact]
+    public void SpeedStopsHalfAStepOverTheCapAndTheSliderDeadZoneHoldsTheTrain()
+    {
+        TrainController train = Start();
+        Press("d", 45);
+        Assert.Equal(40.5f, train.SplineCurvy.Speed);
+
+        train = Start();
+        Press("d");
+        Host.Wait(3);
+        Assert.Equal(0f, train.SplineCurvy.Speed);
+        Assert.True(train.SplineCurvy.Distance < 152);
+    }
+
+    [Fact]
+    public void SpaceStopsAndRestartsTheTrainStepByStepWithoutTheSlider()
+    {
+        PlayerPrefs.SetString("Slider", "False");
+        TrainController train = Start();
+        Press("d");
+        Assert.Equal(1f, train.SplineCurvy.Speed);
+        Press("space");
+        Host.Wait(0.3f);
+        Assert.Equal(0.5f, train.SplineCurvy.Speed);
+        Host.Wait(1);
+        Assert.Equal(0f, train.SplineCurvy.Speed);
+    }
+
+    [Fact]
+    public void CurvesAreSafeBelowTopSpeedLessTwo()
+    {
+        TrainController train = Start();
+        Press("d", 37);
+        Host.Wait(25);
+        Assert.True(train.SplineCurvy.enabled);
+        Assert.Equal(0, TrainController.Crashes);
+    }
+
+    [Fact]
+    public void StopperCrashSetsTheTrainBackOnTheBranch()
+    {
+        TrainController train = Start();
+        Host.Run("click ConnectionController.ToggleTrack");
+        Press("d", 10);
+        Host.Wait(47);
+        Assert.True(train.GetComponent<CrashHandler>().TrackEndCrash);
+        Assert.Contains("Crashed!", Host.Screen());
+        Host.Wait(5);
+        Assert.Equal("UpperSpline", train.SplineCurvy.Spline.name);
+        Assert.True(train.SplineCurvy.Distance < 130);
+    }
+
+    [Fact]
+    public void PointsAreRefusedWhileAMovingCoupledShuntingCarStraddlesTheJunction()
+    {
+        TrainController train = Start();
+        Scenes.BuildShuntingCars(train, Scenes.Current.MainSpline);
+        var connection = Object.FindObjectOfType<ConnectionController>();
+        connection.ShuntingCars = GameObject.FindGameObjectsWithTag("ShuntingCar");
+        var car = connection.ShuntingCars[0].GetComponent<FlexibleCarSpacer>();
+        car.BackCoupledTo = connection.ShuntingCars[1].GetComponent<FlexibleCarSpacer>();
+        car.MyWalker.Distance = 290;
+        car.MyWalker.Speed = 1;
+        train.SplineCurvy.Distance = 310;
+
+        Assert.False(connection.CanSwitchTrack());
+        Host.Run("click ConnectionController.ToggleTrack");
+        Assert.Equal("MainTrack", train.SplineCurvy.AdditionalTags);
+        Assert.True(connection.DisabledImage.gameObject.activeSelf);
+
+        car.MyWalker.Speed = 0;
+        Assert.True(connection.CanSwitchTrack());
+    }
+
+    [Fact]
+    public void TheDoorShutsWhenTheTrainMovesAndNoPassengerBoards()
+    {
+        TrainController train = Start();
+        Host.Run("click TrainController.ToggleDoorOpen");
+        Press("d", 3);
+        Assert.False(train.DoorOpen);
+        Host.Wait(5);
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Passenger"));
+        Assert.False(train.SpawnPassenger());
+    }
+
+    [Fact]
+    public void FreightCarsCarryNoPassengers()
+    {
+        TrainController train = Start();
+        Press("w");
+        Host.Run("click TrainController.ToggleDoorOpen");
+        Host.Wait(5);
+        Assert.False(train.IsPassengerTrain());
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Passenger"));
+    }
+
+    [Fact]
+    public void CarSetsWrapPastTheLastAndKidsSceneKeepsItsOwn()
+    {
+        TrainController train = Start();
+        float score = TrainController.Score;
+        train.CarIndex = 43;
+        Press("c");
+        Assert.Equal(0, train.CarIndex);
+        Assert.Equal(score + 1, TrainController.Score);
+        Press("c", 24);
+        Assert.Equal(26, train.CarIndex);
+
+        train = Start("KidsScene");
+        for (int i = 0; i < 3; i++)
+        {
+            Press("c");
+            Assert.InRange(train.CarIndex, 24, 25);
+        }
+    }
+
+    [Fact]
+    public void CouplingAtRestIsImmediateAndBackCouplingCountsTowardItsMaster()
+    {
+        TrainController train = Start();
+        var couple = train.GetComponent<CoupleController>();
+        Host.Run("click CoupleController.ToggleCouple");
+        Assert.True(couple.IsCoupled);
+
+        AchievementStatus.BackCoupleCount = 24;
+        couple.BackCouple();
+        Assert.True(couple.IsBackCoupled && !couple.IsCoupled);
+        Assert.True(AchievementStatus.isAchievementEarned("Back Couple Master"));
+    }
+
+    [Fact]
+    public void VeryHighPerformanceDoublesTheCullDistance()
+    {
+        PlayerPrefs.SetString("PerformanceLevel", "Very High");
+        Start();
+        Host.Wait(1);
+        Assert.Equal(400d, Object.FindObjectOfType<DistanceCull>().CullDistance);
+        Assert.True(GameObject.Find("FenceNear").activeSelf);
+    }
+
+    static float Highest(TerrainData data, out int top)
+    {
+        float[,] heights = data.GetHeights(0, 0, 256, 256);
+        float highest = 0;
+        top = 0;
+        for (int i = 0; i < 256 * 256; i++)
+            if (heights[i / 256, i % 256] > highest) { highest = heights[i / 256, i % 256]; top = i; }
+        return highest;
+    }
+
+    [Fact]
+    public void TerrainRisesAndLowersWhereTheMouseHoldsAndResetFlattensIt()
+    {
+        Host.Start("CustomEnvironment");
+        TerrainData data = Object.FindObjectOfType<TerrainPainter>().GetComponent<Terrain>().terrainData;
+        Host.Run("click CustomEnvironment.ToggleTerrainEditMode");
+        Host.Run("mouse 640 300 down");
+        Host.Wait(1);
+        float raised = Highest(data, out int top);
+        Assert.True(raised > 0);
+        Host.Run("click CustomEnvironment.TerrainPainterSwitchDownMore");
+        Host.Wait(0.2f);
+        Host.Run("mouse 640 300 up");
+        Assert.True(Highest(data, out _) < raised);
+
+        Host.Run("click CustomEnvironment.TerrainPainterResetHeight");
+        Assert.Equal(0f, Highest(data, out _));
+        Assert.Equal(0f, PlayerPrefs.GetFloat("TER1-" + top / 256 + "-" + top % 256, 1));
+    }
+}
