@@ -366,15 +366,16 @@ public static class Scenes
             top.GetComponent<TouchCamera>().camera = top.GetComponent<Camera>();
             top.SetActive(false);
             tc.TopCamera = top.GetComponent<Camera>();
-            var cab = Make("CameraTEP70", engine.transform, new Vector3(0, 3, 2), null, typeof(Camera), typeof(TouchLook));
-            cab.SetActive(false);
-            tc.CameraTEP70 = cab.GetComponent<Camera>();
             var station = Make("StationCamera1", null, new Vector3(200, 5, -40), null, typeof(Camera));
             station.SetActive(false);
             tc.StationCamera1 = station.GetComponent<Camera>();
         }
         else mainCamera.tag = "Untagged";
         FillBlanks(tc, new Dictionary<string, int> { { "TrainCameras", 7 } }, "SubwayStart", "SubwayExit", "OppositeEngine", "StationTriggers");
+        // The cab and coach cameras look around by touch
+        if (!opposite)
+            foreach (FieldInfo f in typeof(TrainController).GetFields().Where(f => f.FieldType == typeof(Camera) && f.Name.StartsWith("Camera") && f.Name != "CameraMain" && f.Name != "CameraRear"))
+                ((Camera)f.GetValue(tc)).gameObject.AddComponent<TouchLook>();
         // Tenders and B units show only with the engines that pull them
         foreach (FieldInfo f in typeof(TrainController).GetFields().Where(f => f.FieldType == typeof(Transform) && (f.Name.Contains("Tender") || f.Name.StartsWith("EmdF9B"))))
             ((Transform)f.GetValue(tc)).gameObject.SetActive(false);

@@ -107,6 +107,8 @@ public class JobTests : GameTest
         Assert.Same(sound.SlowSound, sound.GetComponent<AudioSource>().clip);
         Press("d", 17);
         Assert.Same(sound.FastSound, sound.GetComponent<AudioSource>().clip);
+        Host.Frames(1);
+        Assert.Equal(55f, GameObject.FindGameObjectWithTag("SmokeLarge").GetComponent<ParticleSystem>().emissionRate, 1);
         Press("ctrl");
         Assert.Same(sound.HornSound, sound.HornSoundSource.lastOneShot);
         Press("b");
@@ -191,9 +193,12 @@ public class JobTests : GameTest
         Press("d", 5);
         Host.Wait(15);
         Assert.True(car.BackCoupledToTrain);
+        var next = GameObject.Find("ShuntingCar1").GetComponent<FlexibleCarSpacer>();
+        Assert.Same(car.MyFlexibleCarSpacer, next.BackCoupledTo);
         float gap = car.MyWalker.Distance - train.SplineCurvy.Distance;
         Host.Wait(3);
         Assert.Equal(gap, car.MyWalker.Distance - train.SplineCurvy.Distance, 1);
+        Assert.Equal(car.MyWalker.Distance + 10, next.MyWalker.Distance, 1);
     }
 
     [Fact]
@@ -234,6 +239,7 @@ public class JobTests : GameTest
         Host.Wait(1);
         Assert.True(GameObject.Find("TreeNear") != null);
         Assert.Null(GameObject.Find("TreeFar"));
+        Assert.False(GameObject.Find("Window").GetComponent<Renderer>().enabled);
         Assert.Equal(0, GameObject.Find("Fences").transform.childCount);
 
         PlayerPrefs.SetString("PerformanceLevel", "High");

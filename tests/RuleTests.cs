@@ -185,4 +185,64 @@ public class RuleTests : GameTest
         Assert.Equal(0f, Highest(data, out _));
         Assert.Equal(0f, PlayerPrefs.GetFloat("TER1-" + top / 256 + "-" + top % 256, 1));
     }
+
+    [Fact]
+    public void FreeCamerasTurnWithTheMouseAndTouch()
+    {
+        Start();
+        Transform orbit = Object.FindObjectOfType<BetterMouseOrbit>().transform;
+        Host.Run("mouse 640 360 hold");
+        Quaternion before = orbit.rotation;
+        Host.Run("axis \"Mouse X\" 0.2");
+        Assert.NotEqual(before, orbit.rotation);
+
+        Host.Run("axis \"Mouse X\" 0");
+        Host.Run("click GUIController.ChangeCamera");
+        Transform cab = Object.FindObjectOfType<TouchLook>().transform;
+        before = cab.localRotation;
+        Host.Run("touch 600 300 began");
+        Host.Run("touch 640 300 moved");
+        Assert.NotEqual(before, cab.localRotation);
+    }
+
+    /// <summary>Where the main camera shows a point, in pixels.</summary>
+    static Vector3 ScreenPoint(Vector3 point)
+    {
+        Camera camera = Camera.main;
+        Vector3 local = camera.transform.InverseTransformDirection(point - camera.transform.position);
+        float tan = Mathf.Sin(camera.fieldOfView * Mathf.Deg2Rad / 2) / Mathf.Cos(camera.fieldOfView * Mathf.Deg2Rad / 2);
+        return new Vector3((local.x / local.z / tan * Screen.height / Screen.width + 1) / 2 * Screen.width, (local.y / local.z / tan + 1) / 2 * Screen.height, 0);
+    }
+
+    [Fact]
+    public void EditorPicksUpRotatesChangesGroundClearsAndGoesBackToTheMenu()
+    {
+        Host.Start("CustomEnvironment");
+        var editor = Object.FindObjectOfType<CustomEnvironment>();
+        Host.Run("mouse 600 300 down");
+        Host.Run("mouse 600 300 up");
+        GameObject placed = editor.UndoStack[0];
+        Vector3 seen = ScreenPoint(placed.transform.position);
+        Host.Run(System.FormattableString.Invariant($"mouse {seen.x:F1} {seen.y:F1} down"));
+        Assert.Same(placed, editor.CurrentItem);
+        Host.Run("mouse 700 300 hold");
+        Host.Run("mouse 700 300 up");
+        Assert.True(placed.transform.position.x > 0 && editor.CurrentItem == null);
+        Assert.NotEqual(editor.PlacedObjectsPosition[0], placed.transform.position);
+
+        Host.Run("click CustomEnvironment.ChangeRotation");
+        Host.Run("click CustomEnvironment.NextPrefab");
+        Host.Run("click CustomEnvironment.ClickOnPrefabs");
+        Assert.Equal(90f, editor.CurrentItem.transform.eulerAngles.y, 1);
+
+        Host.Run("click CustomEnvironment.ChangeTerrain");
+        Assert.Equal("Sand", editor.GroundMaterial.mainTexture.name);
+
+        Host.Run("click CustomEnvironment.ClearAll");
+        Assert.Empty(editor.PlacedObjectsPosition);
+        Assert.Null(GameObject.Find("Item0"));
+
+        Host.Run("key escape");
+        Assert.Equal("Menu3d", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
 }

@@ -92,9 +92,9 @@ namespace UnityEngine
             var live = Behaviours();
             foreach (MonoBehaviour b in live)
                 if (!b.started && Runs(b)) { b.started = true; Call(b, "Start"); }
-            foreach (string message in new[] { "FixedUpdate", "Update" })
-                foreach (MonoBehaviour b in live) if (b.started && Runs(b)) Call(b, message);
+            foreach (MonoBehaviour b in live) if (b.started && Runs(b)) Call(b, "FixedUpdate");
             MouseMessages();
+            foreach (MonoBehaviour b in live) if (b.started && Runs(b)) Call(b, "Update");
             foreach (MonoBehaviour b in live)
             {
                 foreach (Coroutine c in b.coroutines.ToList()) if (Runs(b)) c.Step();
