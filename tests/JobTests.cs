@@ -6,17 +6,6 @@ using Xunit;
 /// <summary>One test a job, played through the example's scenes as a player would.</summary>
 public class JobTests : GameTest
 {
-    static TrainController Start(string scene = "FarmLand")
-    {
-        Host.Start(scene);
-        return Scenes.Current.Train;
-    }
-
-    static void Press(string key, int times = 1)
-    {
-        for (int i = 0; i < times; i++) Host.Run("key " + key);
-    }
-
     [Fact]
     public void Job01_DriveReverseBrakeAndRestartWithTheCarsBehind()
     {

@@ -4,17 +4,6 @@ using Xunit;
 /// <summary>The rules, branches and error paths the jobs rest on.</summary>
 public class RuleTests : GameTest
 {
-    static TrainController Start(string scene = "FarmLand")
-    {
-        Host.Start(scene);
-        return Scenes.Current.Train;
-    }
-
-    static void Press(string key, int times = 1)
-    {
-        for (int i = 0; i < times; i++) Host.Run("key " + key);
-    }
-
     [Fact]
     public void SpeedStopsHalfAStepOverTheCapAndTheSliderDeadZoneHoldsTheTrain()
     {

@@ -16,7 +16,6 @@ namespace GoogleMobileAds.Api
 
     public class InterstitialAd
     {
-        public event EventHandler<EventArgs> OnAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdClosed;
         bool loaded;

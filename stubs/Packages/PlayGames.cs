@@ -23,7 +23,6 @@ namespace GooglePlayGames
 
     public class PlayGamesLocalUser : ILocalUser
     {
-        public bool authenticated => false;
         public void Authenticate(Action<bool> callback) => callback(false);
     }
 

@@ -12,8 +12,6 @@ namespace UnityEngine
     {
         public float fieldOfView = 60f;
         public float orthographicSize = 5f;
-        public bool orthographic;
-        public float depth;
         public float farClipPlane = 1000f, nearClipPlane = 0.3f;
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
@@ -60,14 +58,12 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
-        public bool isTrigger;
         /// <summary>The collider's box in the object's own space (a unit cube unless set).</summary>
         public Vector3 center, size = Vector3.one;
         public Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.Scale(transform.lossyScale, size));
     }
     public class BoxCollider : Collider { }
     public class SphereCollider : Collider { public float radius = 0.5f; }
-    public class MeshCollider : Collider { }
     public class TerrainCollider : Collider { }
 
     public struct RaycastHit
@@ -104,14 +100,11 @@ namespace UnityEngine
         public Vector3 velocity;
         public float mass = 1f;
         public void AddForce(Vector3 force) => velocity += force / mass;
-        public void AddForce(Vector3 force, ForceMode mode) => AddForce(force);
     }
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
 
     public class Texture : Object { }
     public class Texture2D : Texture { }
     public class Sprite : Object { }
-    public class Shader : Object { }
     public class Material : Object
     {
         public Color color = Color.white;
@@ -119,11 +112,9 @@ namespace UnityEngine
         public Material() { }
         public Material(Material source) { color = source.color; mainTexture = source.mainTexture; }
         public void SetTexture(string property, Texture texture) => mainTexture = texture;
-        public void SetColor(string property, Color c) => color = c;
     }
     public class Mesh : Object
     {
-        public int subMeshCount = 1;
         /// <summary>The meshes merged into this one, with where each was placed.</summary>
         public List<CombineInstance> combined = new List<CombineInstance>();
         public void CombineMeshes(CombineInstance[] parts) => combined.AddRange(parts);
@@ -135,18 +126,13 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material material = new Material();
-        public Material sharedMaterial;
-        public Material[] materials = new Material[0];
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
 
-    public enum LightType { Directional, Point, Spot }
     public class Light : Behaviour
     {
         public float intensity = 1f, range = 10f;
         public Color color = Color.white;
-        public LightType type;
     }
 
     public static class AudioListener
@@ -159,7 +145,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f, pitch = 1f;
-        public bool loop, mute, playOnAwake;
         public bool isPlaying { get; private set; }
         public AudioClip lastOneShot;
         public void Play() => isPlaying = clip != null;
@@ -175,9 +160,6 @@ namespace UnityEngine
         public readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public void SetBool(string n, bool v) => parameters[n] = v;
         public void SetFloat(string n, float v) => parameters[n] = v;
-        public void SetInteger(string n, int v) => parameters[n] = v;
-        public void SetTrigger(string n) => parameters[n] = true;
-        public bool GetBool(string n) => parameters.TryGetValue(n, out object v) && v is bool b && b;
         public void Play(string state) => parameters["state"] = state;
     }
     public class AnimationState { public string name; public float speed = 1f; }
@@ -202,22 +184,20 @@ namespace UnityEngine
     }
 
     public class GUITexture : Behaviour { public Rect pixelInset; public Texture texture; }
-    public class GUIStyle { public int fontSize; public Color normalColor; }
+    public class GUIStyle { }
 
     public static class RenderSettings
     {
         public static Material skybox;
         public static bool fog;
         public static Color fogColor;
-        public static float fogEndDistance, fogStartDistance;
-        public static Color ambientLight;
+        public static float fogEndDistance;
     }
 
     public static class QualitySettings
     {
         public static string[] names = { "Very Low", "Low", "Medium", "High", "Very High", "Ultra" };
         static int level = 3;
-        public static int GetQualityLevel() => level;
         public static void SetQualityLevel(int index) => level = Mathf.Clamp(index, 0, names.Length - 1);
         public static void SetQualityLevel(int index, bool applyExpensiveChanges) => SetQualityLevel(index);
     }
@@ -251,7 +231,6 @@ namespace UnityEngine
                 for (int i = 0; i < values.GetLength(1); i++)
                     if (y + j < heightmapResolution && x + i < heightmapResolution) heights[y + j, x + i] = Mathf.Clamp01(values[j, i]);
         }
-        public float GetHeight(int x, int y) => heights[y, x] * size.y;
     }
 
     public class Terrain : Behaviour
@@ -260,32 +239,18 @@ namespace UnityEngine
         /// <summary>The first enabled terrain on an active object.</summary>
         public static Terrain activeTerrain => Engine.AllObjects().Where(g => g.activeInHierarchy)
             .Select(g => g.GetComponent<Terrain>()).FirstOrDefault(t => t != null && t.enabled);
-        public float SampleHeight(Vector3 worldPosition)
-        {
-            Vector3 local = worldPosition - transform.position;
-            int r = terrainData.heightmapResolution - 1;
-            int x = Mathf.Clamp(Mathf.RoundToInt(local.x / terrainData.size.x * r), 0, r);
-            int y = Mathf.Clamp(Mathf.RoundToInt(local.z / terrainData.size.z * r), 0, r);
-            return terrainData.GetHeight(x, y);
-        }
     }
 
     public class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
     public class HideInInspector : Attribute { }
-    public class SerializeField : Attribute { }
-    public class Header : Attribute { public Header(string header) { } }
-    public class Range : Attribute { public Range(float min, float max) { } }
-    public class Tooltip : Attribute { public Tooltip(string tooltip) { } }
 
     /// <summary>The immediate-mode GUI: labels drawn this frame are kept for the host to print.</summary>
     public static class GUI
     {
         public static readonly List<string> labels = new List<string>();
-        public static Color color = Color.white;
         public static void Label(Rect position, string text) => labels.Add(text);
         public static void Label(Rect position, string text, GUIStyle style) => labels.Add(text);
-        public static bool Button(Rect position, string text) => false;
     }
 }

@@ -15,8 +15,6 @@ namespace UnityEngine
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public class WaitForEndOfFrame : YieldInstruction { }
-    public class WaitForFixedUpdate : YieldInstruction { }
 
     public class Coroutine : YieldInstruction
     {
@@ -50,7 +48,6 @@ namespace UnityEngine
         static string pendingScene;
         static bool loading;
         internal static string activeScene = "";
-        internal static int activeSceneIndex = -1;
 
         /// <summary>Registers a scene of the build list with the code that lays out its objects.</summary>
         public static void RegisterScene(string name, int buildIndex, Action build) => scenesByName[name] = (buildIndex, build);
@@ -71,10 +68,9 @@ namespace UnityEngine
         public static void LoadNow(string name)
         {
             pendingScene = null;
-            foreach (GameObject g in objects.Where(g => !g.destroyed && g.transform.parent == null && !g.keepOnLoad).ToList()) DestroyNow(g);
+            foreach (GameObject g in objects.Where(g => !g.destroyed && g.transform.parent == null).ToList()) DestroyNow(g);
             objects.RemoveAll(g => g.destroyed);
             activeScene = name;
-            activeSceneIndex = scenesByName[name].index;
             Time.timeSinceLevelLoad = 0;
             loading = true;
             try { scenesByName[name].build(); }
@@ -88,7 +84,6 @@ namespace UnityEngine
             Time.deltaTime = dt;
             Time.time += dt;
             Time.timeSinceLevelLoad += dt;
-            Time.frameCount++;
             var live = Behaviours();
             foreach (MonoBehaviour b in live)
                 if (!b.started && Runs(b)) { b.started = true; Call(b, "Start"); }
@@ -157,12 +152,6 @@ namespace UnityEngine
             if (result is IEnumerator routine) b.StartCoroutine(routine);
         }
 
-        internal static IEnumerator InvokeLater(MonoBehaviour b, string method, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Call(b, method);
-        }
-
         /// <summary>Brings every component under g in line with its active and enabled state.</summary>
         internal static void Sync(GameObject g)
         {
@@ -223,7 +212,7 @@ namespace UnityEngine
 
         static GameObject CopyTree(GameObject source, Dictionary<Object, Object> map)
         {
-            GameObject copy = new GameObject(source.name) { tag = source.tag, layer = source.layer, activeSelfValue = source.activeSelfValue };
+            GameObject copy = new GameObject(source.name) { tag = source.tag, activeSelfValue = source.activeSelfValue };
             map[source] = copy;
             Transform t = copy.transform;
             t.localPosition = source.transform.localPosition;

@@ -10,7 +10,6 @@ using System.Reflection;
 namespace UnityEngine
 {
     public enum Space { World, Self }
-    public enum HideFlags { None }
     public class UnityException : Exception { public UnityException(string message) : base(message) { } }
 
     public class Object
@@ -21,8 +20,6 @@ namespace UnityEngine
         readonly int id = ++nextId;
 
         public virtual string name { get => objectName; set => objectName = value; }
-        public HideFlags hideFlags;
-        public int GetInstanceID() => id;
         public override string ToString() => name;
         public override bool Equals(object o) => o is Object other ? this == other : o == null && destroyed;
         public override int GetHashCode() => id;
@@ -45,11 +42,6 @@ namespace UnityEngine
         public static void DestroyImmediate(Object o) { if (!IsNull(o)) Engine.DestroyNow(o); }
         [Obsolete("use Destroy")]
         public static void DestroyObject(Object o) => Destroy(o);
-        public static void DontDestroyOnLoad(Object o)
-        {
-            GameObject go = o as GameObject ?? (o as Component)?.gameObject;
-            if (go != null) go.transform.root.gameObject.keepOnLoad = true;
-        }
 
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Clone(original, parent);
@@ -80,9 +72,7 @@ namespace UnityEngine
     {
         internal List<Component> components = new List<Component>();
         internal bool activeSelfValue = true;
-        internal bool keepOnLoad;
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] types)
@@ -101,7 +91,6 @@ namespace UnityEngine
         public bool activeInHierarchy => !destroyed && activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         [Obsolete("use SetActive")]
         public bool active { get => activeSelf; set => SetActive(value); }
-        public UnityEngine.SceneManagement.Scene scene => UnityEngine.SceneManagement.SceneManager.GetActiveScene();
 
         public void SetActive(bool value)
         {
@@ -152,7 +141,6 @@ namespace UnityEngine
 
         public static GameObject Find(string name) => Engine.AllObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         public static GameObject FindGameObjectWithTag(string tag) => Engine.AllObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.AllObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
     }
 
@@ -181,7 +169,6 @@ namespace UnityEngine
             get => enabledValue;
             set { if (enabledValue == value) return; enabledValue = value; if (owner != null) Engine.Sync(owner); }
         }
-        public bool isActiveAndEnabled => enabledValue && owner != null && owner.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -196,14 +183,7 @@ namespace UnityEngine
             c.Step();
             return c;
         }
-        public Coroutine StartCoroutine(string methodName) =>
-            StartCoroutine((IEnumerator)Engine.FindMethod(GetType(), methodName).Invoke(this, null));
-        public void StopCoroutine(Coroutine c) { if (c != null) c.done = true; }
-        public void StopCoroutine(IEnumerator routine) { foreach (Coroutine c in coroutines) if (c.routine == routine) c.done = true; }
         public void StopAllCoroutines() { foreach (Coroutine c in coroutines) c.done = true; }
-        public void Invoke(string methodName, float time) =>
-            StartCoroutine(Engine.InvokeLater(this, methodName, time));
-        public static void print(object message) => Debug.Log(message);
         public bool useGUILayout = true;
     }
 
@@ -216,7 +196,6 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
 
         public Transform parent { get => parentValue; set => SetParent(value, true); }
-        public Transform root => parentValue == null ? this : parentValue.root;
         public int childCount => children.Count;
         public Transform GetChild(int i) => children[i];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
@@ -251,8 +230,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
         public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
         public Matrix4x4 localToWorldMatrix => Matrix4x4.TRS(position, rotation, lossyScale);
 
         public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
@@ -286,10 +263,5 @@ namespace UnityEngine
             else rotation = q * rotation;
         }
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
-        public void Rotate(float x, float y, float z, Space space) => Rotate(new Vector3(x, y, z), space);
-        public void Rotate(Vector3 axis, float angle) => localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
-        public void Translate(Vector3 v) => position += rotation * v;
-        public void Translate(Vector3 v, Space space) => position += space == Space.Self ? rotation * v : v;
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
     }
 }

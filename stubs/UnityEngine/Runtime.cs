@@ -11,9 +11,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime, time, timeSinceLevelLoad;
-        public static float fixedDeltaTime = 0.02f;
-        public static float timeScale = 1f;
-        public static int frameCount;
     }
 
     public enum KeyCode
@@ -114,27 +111,20 @@ namespace UnityEngine
     public static class Screen
     {
         public static int width = 1280, height = 720;
-        public static bool fullScreen;
-        public static int sleepTimeout;
     }
 
-    public static class SleepTimeout { public const int NeverSleep = -1; }
 
     public static class Debug
     {
         public static void Log(object message) => Console.Error.WriteLine(message);
-        public static void LogWarning(object message) => Console.Error.WriteLine(message);
-        public static void LogError(object message) => Console.Error.WriteLine(message);
         public static void LogException(Exception e) => Console.Error.WriteLine(e);
     }
 
     public static class Random
     {
         static System.Random generator = new System.Random();
-        public static void InitState(int seed) => generator = new System.Random(seed);
         public static int Range(int min, int max) => max <= min ? min : generator.Next(min, max);
         public static float Range(float min, float max) => min + (float)generator.NextDouble() * (max - min);
-        public static float value => (float)generator.NextDouble();
     }
 
     /// <summary>Preferences kept in memory; Save writes them to <see cref="FilePath"/>, and they are read back at start.</summary>
@@ -176,7 +166,6 @@ namespace UnityEngine
 
         public static bool HasKey(string key) => values.ContainsKey(key);
         public static void DeleteKey(string key) => values.Remove(key);
-        public static void DeleteAll() => values.Clear();
         public static void SetInt(string key, int value) => values[key] = value;
         public static void SetFloat(string key, float value) => values[key] = value;
         public static void SetString(string key, string value) => values[key] = value;
@@ -185,22 +174,14 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") => values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
     }
 
-    public enum RuntimePlatform { Android, IPhonePlayer, WindowsPlayer, LinuxPlayer }
-
     public static class Application
     {
-        public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
-        public static int targetFrameRate = -1;
         [Obsolete("use SceneManager.GetActiveScene().name")]
         public static string loadedLevelName => Engine.activeScene;
-        [Obsolete("use SceneManager.GetActiveScene().buildIndex")]
-        public static int loadedLevel => Engine.activeSceneIndex;
         [Obsolete("use SceneManager.LoadScene")]
         public static void LoadLevel(string name) => Engine.RequestScene(name);
         [Obsolete("use SceneManager.LoadScene")]
         public static void LoadLevel(int index) => Engine.RequestScene(Engine.SceneName(index));
-        public static void Quit() { }
-        public static void OpenURL(string url) => Debug.Log("OpenURL " + url);
     }
 
     public static class SystemInfo
@@ -208,7 +189,7 @@ namespace UnityEngine
         public static int systemMemorySize = 4096;
     }
 
-    public class AsyncOperation : YieldInstruction { public bool isDone = true; }
+    public class AsyncOperation : YieldInstruction { }
 
     public static class Resources
     {
@@ -221,12 +202,11 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
     }
 
     public static class SceneManager
     {
-        public static Scene GetActiveScene() => new Scene { name = Engine.activeScene, buildIndex = Engine.activeSceneIndex };
+        public static Scene GetActiveScene() => new Scene { name = Engine.activeScene };
         public static void LoadScene(string name) => Engine.RequestScene(name);
         public static void LoadScene(int buildIndex) => Engine.RequestScene(Engine.SceneName(buildIndex));
     }

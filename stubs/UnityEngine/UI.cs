@@ -23,7 +23,6 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface ILocalUser
     {
-        bool authenticated { get; }
         void Authenticate(Action<bool> callback);
     }
 
@@ -38,29 +37,25 @@ namespace UnityEngine.SocialPlatforms
 namespace UnityEngine.UI
 {
     public class Graphic : Behaviour { public Color color = Color.white; }
-    public class Text : Graphic { public string text = ""; public int fontSize; }
+    public class Text : Graphic { public string text = ""; }
     public class Image : Graphic { public Sprite sprite; public float fillAmount = 1f; }
-    public class RawImage : Graphic { public Texture texture; }
 
     public class Selectable : Behaviour
     {
-        public bool interactable = true;
         public Image image => GetComponent<Image>();
     }
 
     public class Button : Selectable { }
-    public class Toggle : Selectable { public bool isOn; }
 
     public class Slider : Selectable
     {
         float current;
         public float minValue, maxValue = 1f;
-        public bool wholeNumbers;
         /// <summary>Kept inside minValue..maxValue, as the engine's slider does.</summary>
         public float value
         {
             get => current;
-            set => current = Mathf.Clamp(wholeNumbers ? Mathf.Round(value) : value, minValue, maxValue);
+            set => current = Mathf.Clamp(value, minValue, maxValue);
         }
     }
 }
