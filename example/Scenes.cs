@@ -172,6 +172,7 @@ public static class Scenes
         parts.OppositeTrain = opposite.Controller;
         opposite.Controller.TrainInformation = train.Controller.TrainInformation;
         opposite.Doubles.MasterDoubleEngineController = train.Doubles;
+        train.Controller.OppositeEngine = opposite.Controller.OppositeEngine = train.Controller;
 
         // Stopper at the end of the upper branch
         var stopper = Add<StopperController>("Stopper", null, new Vector3(600, 0, -80));
@@ -297,17 +298,15 @@ public static class Scenes
         spacer.Distance = 8f;
         spacer.RearCoupler = Make("RearCoupler", cars[5].transform, new Vector3(0, 0, -4)).transform;
 
-        // Double engines: mostly blank, a few real ones on their own walker
+        // Double engines on their own walkers, mostly tagged Blank (that engine has none)
         var doublesRoot = Make(opposite ? "OppositeDoubleEngines" : "DoubleEngines", root.transform, default, opposite ? "Untagged" : "DoubleEngine");
         var doubles = doublesRoot.AddComponent<DoubleEngineController>();
         doubles.trainController = tc;
         doubles.DoubleEngines = new Transform[EngineCount];
         for (int i = 0; i < EngineCount; i++)
         {
-            bool real = i % 3 == 0;
-            var de = Make("DoubleEngine" + i, doublesRoot.transform, default, real ? "Untagged" : "Blank");
+            var de = Make("DoubleEngine" + i, doublesRoot.transform, default, i % 3 == 0 ? "Untagged" : "Blank");
             doubles.DoubleEngines[i] = de.transform;
-            if (!real) continue;
             var deWalker = Walker(Make("Body", de.transform), main, distance - 12);
             var deSpacer = de.AddComponent<CartSpacer>();
             deSpacer.trainController = tc;

@@ -43,7 +43,7 @@ public class ModifyTrack : MonoBehaviour
     /// <summary>
     /// A saved marker moves back with the control point its saved spline and segment names point at.
     /// </summary>
-    public void LoadEnvironment()
+    void LoadEnvironment()
     {
         int track = PlayerPrefs.GetInt("TrackRequested");
         for (int i = 0; i < TrackMarkers.Length; i++)

@@ -6,12 +6,6 @@ using UnityEngine;
 /// </summary>
 public class SceneManager : MonoBehaviour
 {
-    // Use this for initialization
-    void Start()
-    {
-        UpdateQualitySettings();
-    }
-
     /// <summary>
     /// An unknown or missing level leaves the quality as it is.
     /// </summary>

@@ -92,7 +92,8 @@ namespace UnityEngine
             foreach (MonoBehaviour b in live) if (b.started && Runs(b)) Call(b, "Update");
             foreach (MonoBehaviour b in live)
             {
-                foreach (Coroutine c in b.coroutines.ToList()) if (Runs(b)) c.Step();
+                // A disabled behaviour's coroutines go on; an inactive object's were stopped
+                foreach (Coroutine c in b.coroutines.ToList()) if (!b.destroyed && b.gameObject.activeInHierarchy) c.Step();
                 b.coroutines.RemoveAll(c => c.done);
             }
             GUI.labels.Clear();
