@@ -109,16 +109,17 @@ public static class Scenes
     }
 
     /// <summary>
-    /// The main loop: a stadium 400 long with two half circles of radius 80 in 15 degree steps,
-    /// starting at the origin heading +x. A point at x 300 joins the start of the upper branch.
+    /// A loop: a stadium 400 long with two half circles of the given radius about z 80, in 15
+    /// degree steps. The main loop (radius 80) starts at the origin heading +x, and its point at
+    /// x 300 joins the start of the upper branch; the opposite train runs round it at radius 90.
     /// </summary>
-    static Vector3[] MainTrack()
+    static Vector3[] Loop(float radius)
     {
         var points = new List<Vector3>();
-        for (int x = 0; x < 400; x += 100) points.Add(new Vector3(x, 0, 0));
-        for (int a = -90; a < 90; a += 15) points.Add(new Vector3(400 + 80 * Mathf.Cos(a * Mathf.Deg2Rad), 0, 80 + 80 * Mathf.Sin(a * Mathf.Deg2Rad)));
-        for (int x = 400; x > 0; x -= 100) points.Add(new Vector3(x, 0, 160));
-        for (int a = 90; a < 270; a += 15) points.Add(new Vector3(80 * Mathf.Cos(a * Mathf.Deg2Rad), 0, 80 + 80 * Mathf.Sin(a * Mathf.Deg2Rad)));
+        for (int x = 0; x < 400; x += 100) points.Add(new Vector3(x, 0, 80 - radius));
+        for (int a = -90; a < 90; a += 15) points.Add(new Vector3(400 + radius * Mathf.Cos(a * Mathf.Deg2Rad), 0, 80 + radius * Mathf.Sin(a * Mathf.Deg2Rad)));
+        for (int x = 400; x > 0; x -= 100) points.Add(new Vector3(x, 0, 80 + radius));
+        for (int a = 90; a < 270; a += 15) points.Add(new Vector3(radius * Mathf.Cos(a * Mathf.Deg2Rad), 0, 80 + radius * Mathf.Sin(a * Mathf.Deg2Rad)));
         return points.ToArray();
     }
 
@@ -129,7 +130,7 @@ public static class Scenes
     /// <summary>The objects of a level that tests and other scenes reach for.</summary>
     public class LevelParts
     {
-        public CurvySpline MainSpline, UpperSpline;
+        public CurvySpline MainSpline, UpperSpline, OppositeSpline;
         public TrainController Train, OppositeTrain;
         public GUIController Gui;
         public GameObject Station;
@@ -150,14 +151,14 @@ public static class Scenes
         RenderSettings.fog = false;
         Make("Sun", null, new Vector3(0, 200, 0), "SunLight", typeof(Light));
 
-        CurvySpline main = parts.MainSpline = Spline("MainSpline", true, MainTrack());
+        CurvySpline main = parts.MainSpline = Spline("MainSpline", true, Loop(80));
+        CurvySpline oppositeLoop = parts.OppositeSpline = Spline("OppositeSpline", true, Loop(90));
         CurvySpline upper = parts.UpperSpline = Spline("UpperSpline", false,
             new Vector3(300, 0, 0), new Vector3(380, 0, -40), new Vector3(480, 0, -80), new Vector3(600, 0, -80));
         CurvySplineSegment junction = main.ControlPoints[3], branch = upper.ControlPoints[0];
         junction.ConnectionAny = branch;
-        junction.ConnectionTag = "MainTrack";
         branch.ConnectionAny = junction;
-        branch.ConnectionTag = "UpperTrack";
+        junction.ConnectionTag = branch.ConnectionTag = "UpperTrack";
 
         // Station beside the bottom straight, its passengers' prefabs kept switched off
         parts.Station = Make("Station", null, new Vector3(200, 0, -8), "StationSpawnTrigger");
@@ -168,7 +169,8 @@ public static class Scenes
         LevelTrain train = BuildTrain(main, 150f, false);
         parts.Train = train.Controller;
         parts.Gui = BuildGui(train);
-        LevelTrain opposite = BuildTrain(main, 700f, true);
+        LevelTrain opposite = BuildTrain(oppositeLoop, 700f, true);
+        opposite.Controller.SplineCurvy.Speed = 10f;
         parts.OppositeTrain = opposite.Controller;
         opposite.Controller.TrainInformation = train.Controller.TrainInformation;
         opposite.Doubles.MasterDoubleEngineController = train.Doubles;
@@ -498,7 +500,7 @@ public static class Scenes
         editor.scenemanager = Add<SceneManager>("SceneManager");
         editor.PrefabsDistanceScripts = new[] { UnityEngine.Object.FindObjectOfType<DistanceCull>() };
         editor.MainSplines = new[] { level.MainSpline, level.MainSpline, level.MainSpline, level.MainSpline };
-        editor.OppositeSplines = new[] { level.MainSpline };
+        editor.OppositeSplines = new[] { level.OppositeSpline, level.OppositeSpline };
         editor.SplineWalkers = new[] { level.Train.SplineCurvy };
         editor.OppositeSplineWalkers = new[] { level.OppositeTrain.SplineCurvy };
 

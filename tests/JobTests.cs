@@ -369,6 +369,9 @@ public class JobTests : GameTest
         train = Start();
         TrainController opposite = Scenes.Current.OppositeTrain;
         Assert.True(opposite.gameObject.activeSelf);
+        float start = opposite.SplineCurvy.Distance;
+        Host.Wait(1);
+        Assert.True(opposite.SplineCurvy.Distance > start);
         Press("w");
         Host.Frames(1);
         Assert.Equal(train.SelectedEngine, opposite.SelectedEngine);

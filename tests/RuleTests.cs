@@ -57,6 +57,26 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void TheTrainBacksOffTheBranchOntoTheMainTrackAndStaysOnItWithThePointsStraight()
+    {
+        TrainController train = Start();
+        Host.Run("click ConnectionController.ToggleTrack");
+        Press("d", 10);
+        Host.Wait(20);
+        Assert.Equal("UpperSpline", train.SplineCurvy.Spline.name);
+        Press("a", 20);
+        Host.Wait(15);
+        Assert.Equal("MainSpline", train.SplineCurvy.Spline.name);
+        Assert.True(train.SplineCurvy.Distance < 300);
+
+        Host.Run("click ConnectionController.ToggleTrack");
+        Press("d", 20);
+        Host.Wait(20);
+        Assert.Equal("MainSpline", train.SplineCurvy.Spline.name);
+        Assert.True(train.SplineCurvy.Distance > 300);
+    }
+
+    [Fact]
     public void PointsAreRefusedWhileAMovingCoupledShuntingCarStraddlesTheJunction()
     {
         TrainController train = Start();

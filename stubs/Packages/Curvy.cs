@@ -61,10 +61,17 @@ public class CurvySpline : MonoBehaviour
 public class CurvySplineSegment : MonoBehaviour
 {
     public CurvySplineSegment ConnectionAny;
-    /// <summary>The track tag a walker must carry to change onto this point from its connection.</summary>
+    /// <summary>The tag the connection here carries: a walker whose AdditionalTags match it changes splines.</summary>
     public string ConnectionTag = "";
     public CurvySpline Spline => GetComponentInParent<CurvySpline>();
     public float Distance => Spline.DistanceOf(this);
+
+    /// <summary>Whether a walker moving this way can go on from this point along its spline.</summary>
+    internal bool LeadsOn(float speed)
+    {
+        int index = Spline.ControlPoints.IndexOf(this);
+        return Spline.Closed || (speed > 0 ? index < Spline.ControlPoints.Count - 1 : index > 0);
+    }
 }
 
 /// <summary>Moves its object along Spline at Speed units a second.</summary>
@@ -82,7 +89,7 @@ public class SplineWalker : MonoBehaviour
         if (Spline == null) return;
         float next = Distance + Speed * Time.deltaTime;
         CurvySplineSegment junction = Spline.ControlPoints.FirstOrDefault(cp => cp.ConnectionAny != null
-            && !string.IsNullOrEmpty(Tags) && cp.ConnectionAny.ConnectionTag == Tags
+            && !string.IsNullOrEmpty(Tags) && cp.ConnectionTag == Tags && cp.ConnectionAny.LeadsOn(Speed)
             && (Speed > 0 ? Distance < cp.Distance && next >= cp.Distance : Speed < 0 && Distance > cp.Distance && next <= cp.Distance));
         if (junction != null)
         {
