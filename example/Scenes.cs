@@ -123,8 +123,6 @@ public static class Scenes
         return points.ToArray();
     }
 
-    static Canvas MakeCanvas(string name) => Add<Canvas>(name);
-
     // ---- level scenes ----
 
     /// <summary>The objects of a level that tests and other scenes reach for.</summary>
@@ -133,7 +131,6 @@ public static class Scenes
         public CurvySpline MainSpline, UpperSpline, OppositeSpline;
         public TrainController Train, OppositeTrain;
         public GUIController Gui;
-        public GameObject Station;
     }
 
     public static LevelParts Current;
@@ -160,8 +157,8 @@ public static class Scenes
         branch.ConnectionAny = junction;
         junction.ConnectionTag = branch.ConnectionTag = "UpperTrack";
 
-        // Station beside the bottom straight, its passengers' prefabs kept switched off
-        parts.Station = Make("Station", null, new Vector3(200, 0, -8), "StationSpawnTrigger");
+        // Station beside the bottom straight, with door blockers and water for day and night
+        Make("Station", null, new Vector3(200, 0, -8), "StationSpawnTrigger");
         for (int i = 0; i < 2; i++) Make("DoorBlocker" + i, null, new Vector3(190 + 10 * i, 0, -4), "DoorBlocker", typeof(MeshRenderer));
         Make("WaterDay", null, new Vector3(200, -1, 300), "WaterDay", typeof(MeshRenderer));
         Make("WaterNight", null, new Vector3(200, -1, 300), "WaterNight", typeof(MeshRenderer)).GetComponent<Renderer>().enabled = false;
@@ -387,7 +384,7 @@ public static class Scenes
     {
         var gui = Add<GUIController>("GUI");
         gui.Train = train.Controller;
-        Canvas old = MakeCanvas("Canvas"), modern = MakeCanvas("CanvasNew"), shared = MakeCanvas("CanvasShared");
+        Canvas old = Add<Canvas>("Canvas"), modern = Add<Canvas>("CanvasNew"), shared = Add<Canvas>("CanvasShared");
         gui.MyCanvas = old.gameObject;
         gui.MyCanvasNew = modern.gameObject;
         gui.MyCanvasShared = shared.gameObject;
@@ -449,7 +446,7 @@ public static class Scenes
     static void Menu()
     {
         Make("Camera", null, default, "MainCamera", typeof(Camera));
-        Canvas canvas = MakeCanvas("MenuCanvas");
+        Canvas canvas = Add<Canvas>("MenuCanvas");
         var share = Add<ShareScore>("ShareScore");
         share.ScoreText = Add<Text>("ScoreText", canvas.transform);
         share.CrashesText = Add<Text>("CrashesText", canvas.transform);
@@ -488,7 +485,7 @@ public static class Scenes
         editor.PlacedObjectsPosition = new List<Vector3>();
         editor.PlacedObjectsIndex = new List<int>();
         editor.PlacedObjectsRotate = new List<bool>();
-        Canvas edit = MakeCanvas("EditCanvas");
+        Canvas edit = Add<Canvas>("EditCanvas");
         editor.CanvasItemsPlay = new[] { level.Gui.MyCanvasShared };
         editor.CanvasItemsEdit = new[] { Make("EditPanel", edit.transform) };
         editor.CanvasTerrainEdit = new[] { Make("TerrainPanel", edit.transform) };

@@ -3,7 +3,6 @@ namespace cakeslice
 {
     public class Outline : UnityEngine.MonoBehaviour
     {
-        public int color;
         public void RemoveOutline() => enabled = false;
     }
 }
