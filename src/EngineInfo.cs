@@ -39,7 +39,7 @@ public class EngineInfo : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        
+        LoadEngineInfo();
     }
 
 

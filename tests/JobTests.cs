@@ -320,15 +320,14 @@ public class JobTests : GameTest
         Assert.True(AchievementStatus.isAchievementEarned("Decoupler"));
         Host.Run("click GUIController.ChangeCamera");
         Assert.Equal("True", PlayerPrefs.GetString("ACInsideEngine9"));
-
-        EngineInfo info = train.TrainInformation.TrainInformation[9];
-        info.Inside = false;
-        info.LoadEngineInfo();
-        Assert.True(info.Inside);
+        Press("escape");
 
         PlayerPrefs.Reload();
-        AchievementStatus.InitiateAchievements();
+        AchievementStatus.Initiated = false;
+        train = Start();
         Assert.True(AchievementStatus.isAchievementEarned("Decoupler"));
+        Assert.True(train.TrainInformation.TrainInformation[9].Inside);
+        Assert.False(train.TrainInformation.TrainInformation[10].Inside);
     }
 
     [Fact]
