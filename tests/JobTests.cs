@@ -278,12 +278,18 @@ public class JobTests : GameTest
     [Fact]
     public void Job16_ClearAllEnvironmentsRemovesSavedPlacements()
     {
-        PlayerPrefsX.SetVector3("PlacedObjectsPosition0-1", Vector3.one);
-        PlayerPrefs.SetString("TrackMarkerSplineName0-1", "MainSpline");
+        PlayerPrefsX.SetVector3("PlacedObjectsPosition3-2", new Vector3(1, 2, 3));
+        PlayerPrefsX.SetBool("PlacedObjectsRotate3-2", true);
+        PlayerPrefs.SetInt("PlacedObjectsIndex3-2", 7);
+        PlayerPrefsX.SetVector3("TrackMarkerPosition1-2", Vector3.one);
+        PlayerPrefs.SetString("TrackMarkerSplineName1-2", "MainSpline");
+        PlayerPrefs.SetFloat("TER4-255-255", 0.5f);
+        Assert.Equal(new Vector3(1, 2, 3), PlayerPrefsX.GetVector3("PlacedObjectsPosition3-2"));
+        Assert.True(PlayerPrefsX.GetBool("PlacedObjectsRotate3-2"));
         Host.Start("Menu3d");
         Host.Run("click TrackSelector.ClearAllEnvironments");
-        Assert.False(PlayerPrefs.HasKey("PlacedObjectsPosition0-1"));
-        Assert.False(PlayerPrefs.HasKey("TrackMarkerSplineName0-1"));
+        foreach (string key in new[] { "PlacedObjectsPosition3-2", "PlacedObjectsRotate3-2", "PlacedObjectsIndex3-2", "TrackMarkerPosition1-2", "TrackMarkerSplineName1-2", "TER4-255-255" })
+            Assert.False(PlayerPrefs.HasKey(key), key);
     }
 
     [Fact]

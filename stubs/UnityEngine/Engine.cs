@@ -52,7 +52,6 @@ namespace UnityEngine
         /// <summary>Registers a scene of the build list with the code that lays out its objects.</summary>
         public static void RegisterScene(string name, int buildIndex, Action build) => scenesByName[name] = (buildIndex, build);
         public static string SceneName(int buildIndex) => scenesByName.FirstOrDefault(s => s.Value.index == buildIndex).Key;
-        internal static int SceneIndex(string name) => scenesByName.TryGetValue(name, out var s) ? s.index : -1;
 
         internal static void Register(GameObject g) => objects.Add(g);
         public static IEnumerable<GameObject> AllObjects() => objects.Where(g => !g.destroyed).ToList();
