@@ -65,10 +65,10 @@ public static class Scenes
         }
     }
 
+    /// <summary>Engine objects, assets and components; the game's own components and canvases are wired by hand.</summary>
     static bool Blankable(Type t) =>
-        t == typeof(Transform) || t == typeof(GameObject) || t == typeof(GUIStyle) || t == typeof(Text) || t == typeof(Slider)
-        || typeof(Component).IsAssignableFrom(t) && t.Namespace != null && t.Namespace.StartsWith("UnityEngine") && t != typeof(Canvas)
-        || typeof(UnityEngine.Object).IsAssignableFrom(t) && !typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject);
+        t == typeof(GUIStyle) || t != typeof(Canvas) && typeof(UnityEngine.Object).IsAssignableFrom(t)
+        && (!typeof(Component).IsAssignableFrom(t) || t.Namespace != null && t.Namespace.StartsWith("UnityEngine"));
 
     static object Blank(Type t, string name, Transform parent)
     {
@@ -163,13 +163,12 @@ public static class Scenes
         Make("WaterDay", null, new Vector3(200, -1, 300), "WaterDay", typeof(MeshRenderer));
         Make("WaterNight", null, new Vector3(200, -1, 300), "WaterNight", typeof(MeshRenderer)).GetComponent<Renderer>().enabled = false;
 
-        LevelTrain train = BuildTrain(main, 150f, false);
+        LevelTrain train = BuildTrain(main, 150f);
         parts.Train = train.Controller;
         parts.Gui = BuildGui(train);
-        LevelTrain opposite = BuildTrain(oppositeLoop, 700f, true);
+        LevelTrain opposite = BuildTrain(oppositeLoop, 700f, train.Controller.TrainInformation);
         opposite.Controller.SplineCurvy.Speed = 10f;
         parts.OppositeTrain = opposite.Controller;
-        opposite.Controller.TrainInformation = train.Controller.TrainInformation;
         opposite.Doubles.MasterDoubleEngineController = train.Doubles;
         train.Controller.OppositeEngine = opposite.Controller.OppositeEngine = train.Controller;
 
@@ -231,11 +230,12 @@ public static class Scenes
     {
         public TrainController Controller;
         public DoubleEngineController Doubles;
-        public SplineWalkerDistance[] Cars;
     }
 
-    static LevelTrain BuildTrain(CurvySpline main, float distance, bool opposite)
+    /// <summary>A train on the spline at the distance; the opposite train shares the player's TrainInfo.</summary>
+    static LevelTrain BuildTrain(CurvySpline main, float distance, TrainInfo sharedInfo = null)
     {
+        bool opposite = sharedInfo != null;
         var root = Make(opposite ? "OppositeTrains" : "Trains");
         var engine = Make(opposite ? "OppositeEngine" : "Engine", root.transform, default, opposite ? "Untagged" : "Player");
         SplineWalkerDistance walker = Walker(engine, main, distance);
@@ -258,8 +258,8 @@ public static class Scenes
         // Engines, each with its sound manager, and their information
         tc.Engines = new Transform[EngineCount];
         tc.MySoundManager = new SoundManager[EngineCount];
-        var info = Add<TrainInfo>("TrainInfo", root.transform);
-        info.TrainInformation = new EngineInfo[EngineCount];
+        TrainInfo info = tc.TrainInformation = sharedInfo ?? Add<TrainInfo>("TrainInfo", root.transform);
+        if (!opposite) info.TrainInformation = new EngineInfo[EngineCount];
         for (int i = 0; i < EngineCount; i++)
         {
             var body = Make("Engine" + i, engine.transform, default, null, typeof(MeshRenderer), typeof(AudioSource));
@@ -269,6 +269,7 @@ public static class Scenes
             sound.EngineController = tc;
             FillBlanks(sound);
             tc.MySoundManager[i] = sound;
+            if (opposite) continue;
             var ei = Add<EngineInfo>("EngineInfo" + i, info.transform);
             ei.EngineName = "Engine" + i;
             ei.CurvyTopSpeed = 40f;
@@ -277,15 +278,14 @@ public static class Scenes
             ei.Steam = i % 3 == 0;
             info.TrainInformation[i] = ei;
         }
-        tc.TrainInformation = info;
 
-        // Car sets: the first car of each set rides on the first car
+        // Car sets: the first car of each set rides on the first car; car set 9 (Amtrak) shows
         foreach (FieldInfo f in typeof(TrainController).GetFields().Where(f => f.FieldType == typeof(Transform[]) && f.GetValue(tc) == null))
-            f.SetValue(tc, new[] { Make(f.Name + "0", cars[0].transform).transform });
-        foreach (Transform set in typeof(TrainController).GetFields().Where(f => f.FieldType == typeof(Transform[]) && f.Name != "Engines" && f.Name != "CartTransforms")
-            .Select(f => ((Transform[])f.GetValue(tc))[0]))
-            set.gameObject.SetActive(set.name == "AmtrakCoaches0");
-        tc.CarIndex = 9;
+        {
+            var first = Make(f.Name + "0", cars[0].transform);
+            first.SetActive(f.Name == "AmtrakCoaches");
+            f.SetValue(tc, new[] { first.transform });
+        }
 
         var animation = Make("Wheels", engine.transform, default, null, typeof(Animation));
         tc.TrainAnimations = new[] { animation };
@@ -377,7 +377,7 @@ public static class Scenes
         // Tenders and B units show only with the engines that pull them
         foreach (FieldInfo f in typeof(TrainController).GetFields().Where(f => f.FieldType == typeof(Transform) && (f.Name.Contains("Tender") || f.Name.StartsWith("EmdF9B"))))
             ((Transform)f.GetValue(tc)).gameObject.SetActive(false);
-        return new LevelTrain { Controller = tc, Doubles = doubles, Cars = cars };
+        return new LevelTrain { Controller = tc, Doubles = doubles };
     }
 
     static GUIController BuildGui(LevelTrain train)
