@@ -96,10 +96,9 @@ namespace UnityEngine
 
     public class Rigidbody : Component
     {
-        public bool freezeRotation, isKinematic, useGravity = true;
+        public bool freezeRotation;
         public Vector3 velocity;
-        public float mass = 1f;
-        public void AddForce(Vector3 force) => velocity += force / mass;
+        public void AddForce(Vector3 force) => velocity += force;
     }
 
     public class Texture : Object { }
@@ -149,7 +148,6 @@ namespace UnityEngine
         public AudioClip lastOneShot;
         public void Play() => isPlaying = clip != null;
         public void Stop() => isPlaying = false;
-        public void Pause() => isPlaying = false;
         public void PlayOneShot(AudioClip c) => lastOneShot = c;
         public void PlayOneShot(AudioClip c, float volumeScale) => lastOneShot = c;
     }

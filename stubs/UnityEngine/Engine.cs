@@ -142,7 +142,7 @@ namespace UnityEngine
         }
 
         /// <summary>Calls a message by name, as the engine does; a coroutine message starts a coroutine.</summary>
-        public static void Call(MonoBehaviour b, string message)
+        internal static void Call(MonoBehaviour b, string message)
         {
             MethodInfo m = FindMethod(b.GetType(), message);
             if (m == null) return;
@@ -198,14 +198,13 @@ namespace UnityEngine
 
         /// <summary>Copies an object with its children and components; references into the copied
         /// hierarchy are pointed at the copies.</summary>
-        internal static Object Clone(Object original, Transform parent)
+        internal static Object Clone(Object original)
         {
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
             if (source == null) return original.ShallowCopy();
             var map = new Dictionary<Object, Object>();
             GameObject copy = CopyTree(source, map);
             foreach (var pair in map.Where(p => p.Key is Component && !(p.Key is Transform))) Remap((Component)pair.Value, map);
-            if (parent != null) copy.transform.SetParent(parent, false);
             Sync(copy);
             return map[original];
         }

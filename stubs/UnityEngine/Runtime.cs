@@ -26,16 +26,14 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
         public Vector2 position, deltaPosition;
         public TouchPhase phase;
-        public int tapCount;
     }
 
     /// <summary>Input for the coming frame, set by the host before it steps the loop.</summary>
     public static class Input
     {
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
         static readonly HashSet<string> buttonsHeld = new HashSet<string>(), buttonsDown = new HashSet<string>(), buttonsUp = new HashSet<string>();
         static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         static readonly bool[] mouseHeld = new bool[3], mouseDown = new bool[3], mouseUp = new bool[3];
@@ -43,9 +41,8 @@ namespace UnityEngine
         public static Touch[] touches = new Touch[0];
         public static string[] joystickNames = new string[0];
 
-        /// <summary>Presses a key for the next frame (down and held); Release lets it go. A pad button stays held until ReleaseButton.</summary>
-        public static void Press(KeyCode key) { down.Add(key); held.Add(key); }
-        public static void Release(KeyCode key) { if (held.Remove(key)) up.Add(key); }
+        /// <summary>Presses a key for the next frame. A pad button stays held until ReleaseButton.</summary>
+        public static void Press(KeyCode key) => down.Add(key);
         public static void PressButton(string name) { buttonsDown.Add(name); buttonsHeld.Add(name); }
         public static void ReleaseButton(string name) { if (buttonsHeld.Remove(name)) buttonsUp.Add(name); }
         /// <summary>An axis keeps its value, as a held stick does, until it is set again.</summary>
@@ -61,7 +58,7 @@ namespace UnityEngine
         /// <summary>Lets go of every key, button, axis, touch and the mouse.</summary>
         public static void ResetInputAxes()
         {
-            held.Clear(); buttonsHeld.Clear(); axes.Clear();
+            buttonsHeld.Clear(); axes.Clear();
             Array.Clear(mouseHeld, 0, 3);
             touches = new Touch[0];
             EndFrame();
@@ -69,8 +66,7 @@ namespace UnityEngine
 
         internal static void EndFrame()
         {
-            foreach (KeyCode k in down.ToList()) held.Remove(k);
-            down.Clear(); up.Clear();
+            down.Clear();
             buttonsDown.Clear(); buttonsUp.Clear();
             Array.Clear(mouseDown, 0, 3); Array.Clear(mouseUp, 0, 3);
             touches = touches.Where(t => t.phase != TouchPhase.Ended).Select(t => { t.phase = TouchPhase.Stationary; t.deltaPosition = Vector2.zero; return t; }).ToArray();
@@ -93,9 +89,6 @@ namespace UnityEngine
 
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyDown(string name) => down.Contains(KeyFromName(name));
-        public static bool GetKey(KeyCode key) => held.Contains(key);
-        public static bool GetKey(string name) => held.Contains(KeyFromName(name));
-        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
         public static bool GetButton(string name) => buttonsHeld.Contains(name);
         public static bool GetButtonDown(string name) => buttonsDown.Contains(name);
         public static bool GetButtonUp(string name) => buttonsUp.Contains(name);
