@@ -42,9 +42,10 @@ public static class Host
                 Input.Press(Input.KeyFromName(string.Join(" ", words.Skip(1))));
                 break;
             case "button":
-                // A pad button is polled every 0.1 s, so it is held a little longer than that
+                // The pad is read 0.1 s after the frame that follows the last read, every 7 frames, so
+                // a button held that long is read once
                 Input.PressButton(words[1]);
-                Wait(0.12f);
+                Wait(0.14f);
                 Input.ReleaseButton(words[1]);
                 break;
             case "click":

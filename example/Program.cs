@@ -2,7 +2,7 @@ using System;
 
 /// <summary>
 /// The start: loads the scene named on the command line (FarmLand when none is), then runs one
-/// command from each line of standard input and prints the screen after it.
+/// command from each line of standard input and prints the screen after it; the end of input quits.
 /// </summary>
 public static class Program
 {
@@ -17,6 +17,8 @@ public static class Program
             Console.WriteLine("> " + line);
             Console.Write(Host.Screen());
         }
+        // The end of input quits the game, and the engine writes the preferences at quit
+        UnityEngine.PlayerPrefs.Save();
         return 0;
     }
 }

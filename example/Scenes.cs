@@ -163,10 +163,11 @@ public static class Scenes
         Make("WaterDay", null, new Vector3(200, -1, 300), "WaterDay", typeof(MeshRenderer));
         Make("WaterNight", null, new Vector3(200, -1, 300), "WaterNight", typeof(MeshRenderer)).GetComponent<Renderer>().enabled = false;
 
-        LevelTrain train = BuildTrain(main, 150f);
+        bool subway = name == "Subway";
+        LevelTrain train = BuildTrain(main, 150f, subway);
         parts.Train = train.Controller;
         parts.Gui = BuildGui(train);
-        LevelTrain opposite = BuildTrain(oppositeLoop, 700f, train.Controller.TrainInformation);
+        LevelTrain opposite = BuildTrain(oppositeLoop, 700f, subway, train.Controller.TrainInformation);
         opposite.Controller.SplineCurvy.Speed = 10f;
         parts.OppositeTrain = opposite.Controller;
         opposite.Doubles.MasterDoubleEngineController = train.Doubles;
@@ -182,10 +183,15 @@ public static class Scenes
         var signal = Add<SignalSwitcher>("Signal", null, new Vector3(200, 0, 165));
         signal.SignalRed = Make("SignalRed", signal.transform).transform;
         signal.SignalGreen = Make("SignalGreen", signal.transform).transform;
+        signal.SecondTrain = opposite.Controller.transform;
         var signalNew = Add<SignalSwitcherNew>("SignalNew", null, new Vector3(180, 0, 165));
         signalNew.RedLight = Make("RedLight", signalNew.transform);
         signalNew.GreenLight = Make("GreenLight", signalNew.transform);
         signalNew.Signals = new[] { signalNew.RedLight, signalNew.GreenLight, Make("YellowLight", signalNew.transform) };
+        // A signal at rest shows green alone
+        signalNew.RedLight.SetActive(false);
+        signalNew.Signals[2].SetActive(false);
+        signalNew.SecondTrain = opposite.Controller.transform;
 
         // Rail crossing on the top straight with a road car driving across it
         var crossing = Add<RailCrossing>("RailCrossing", null, new Vector3(300, 0, 160));
@@ -207,7 +213,7 @@ public static class Scenes
         scenery.StationCamera = train.Controller.StationCamera1.transform;
         Make("TreeNear", scenery.transform, new Vector3(160, 0, -30), "Tree");
         Make("TreeFar", scenery.transform, new Vector3(-500, 0, 500), "Tree");
-        var house = Make("House", null, new Vector3(-400, 0, 400), null, typeof(MeshRenderer), typeof(BoxCollider), typeof(DistanceRenderer));
+        var house = Make("House", null, new Vector3(-200, 0, 80), null, typeof(MeshRenderer), typeof(BoxCollider), typeof(DistanceRenderer));
         house.GetComponent<DistanceRenderer>().MyPosition = house.transform;
         Make("Window", house.transform, Vector3.zero, null, typeof(MeshRenderer));
 
@@ -217,13 +223,21 @@ public static class Scenes
         var combined = Make("Buildings", null, Vector3.zero, null, typeof(MeshFilter), typeof(MeshRenderer), typeof(CombineMesh));
         for (int i = 0; i < 2; i++) Make("Building" + i, combined.transform, new Vector3(-50 - 20 * i, 0, 250), null, typeof(MeshFilter), typeof(MeshRenderer)).GetComponent<MeshFilter>().sharedMesh = new Mesh { name = "Building" + i };
         Make("Splash", null, Vector3.zero, null, typeof(GUITexture), typeof(ResizeTexture));
-        var ground = Make("Ground", null, new Vector3(-500, -1, -500), "Ground", typeof(Terrain), typeof(SplatTest));
-        ground.GetComponent<SplatTest>().Ground = ground.GetComponent<Terrain>();
+        // The editor's scene has its track terrains instead of a level ground
+        if (name != "CustomEnvironment")
+        {
+            var ground = Make("Ground", null, new Vector3(-500, -1, -500), "Ground", typeof(Terrain), typeof(SplatTest));
+            ground.GetComponent<Terrain>().terrainData.splatPrototypes = SplatLayers();
+            ground.GetComponent<SplatTest>().Ground = ground.GetComponent<Terrain>();
+        }
         Make("Smoke", train.Controller.transform, new Vector3(0, 4, 2), "SmokeLarge", typeof(ParticleSystem));
 
         if (name == "Shunting1") BuildShuntingCars(train.Controller, main);
         return parts;
     }
+
+    /// <summary>A terrain's two splat layers, grass and sand.</summary>
+    static SplatPrototype[] SplatLayers() => new[] { new SplatPrototype { texture = new Texture2D { name = "Grass" } }, new SplatPrototype { texture = new Texture2D { name = "Sand" } } };
 
     /// <summary>The parts of one train.</summary>
     public class LevelTrain
@@ -232,8 +246,11 @@ public static class Scenes
         public DoubleEngineController Doubles;
     }
 
-    /// <summary>A train on the spline at the distance; the opposite train shares the player's TrainInfo.</summary>
-    static LevelTrain BuildTrain(CurvySpline main, float distance, TrainInfo sharedInfo = null)
+    /// <summary>
+    /// A train on the spline at the distance; the opposite train shares the player's TrainInfo.
+    /// The Subway level holds the R160 (engine 13) with its subway cars (set 2).
+    /// </summary>
+    static LevelTrain BuildTrain(CurvySpline main, float distance, bool subway, TrainInfo sharedInfo = null)
     {
         bool opposite = sharedInfo != null;
         var root = Make(opposite ? "OppositeTrains" : "Trains");
@@ -242,13 +259,24 @@ public static class Scenes
         var tc = engine.AddComponent<TrainController>();
         tc.IsOppositeTrain = opposite;
         tc.SplineCurvy = walker;
+        if (subway)
+        {
+            tc.SelectedEngine = 13;
+            tc.CarIndex = 2;
+        }
 
-        // Tender and cars, each on its own walker behind the engine; the opposite train's go with it
+        // Tender and cars, each on its own walker behind the engine; the opposite train's go with it.
+        // The tender bodies and B units ride on the tender walker, shown only with the engines that pull them.
         Transform carParent = opposite ? engine.transform : root.transform;
         var tender = Make("Tender", carParent, default, opposite ? "Untagged" : "Cars");
         tc.TenderController = Walker(tender, main, distance - 10);
         tc.TenderTransform = tender.transform;
-        tender.SetActive(false);
+        foreach (FieldInfo f in typeof(TrainController).GetFields().Where(f => f.FieldType == typeof(Transform) && f.Name != "TenderTransform" && (f.Name.Contains("Tender") || f.Name.StartsWith("EmdF9B"))))
+        {
+            var body = Make(f.Name, tender.transform, default, null, typeof(MeshRenderer));
+            body.SetActive(false);
+            f.SetValue(tc, body.transform);
+        }
         var cars = new SplineWalkerDistance[6];
         for (int i = 0; i < cars.Length; i++)
             cars[i] = Walker(Make("Car" + (i + 1), carParent, default, opposite ? "Untagged" : "Cars", typeof(MeshRenderer)), main, distance - 10 - 8 * i);
@@ -279,11 +307,11 @@ public static class Scenes
             info.TrainInformation[i] = ei;
         }
 
-        // Car sets: the first car of each set rides on the first car; car set 9 (Amtrak) shows
+        // Car sets: the first car of each set rides on the first car; the set of CarIndex shows
         foreach (FieldInfo f in typeof(TrainController).GetFields().Where(f => f.FieldType == typeof(Transform[]) && f.GetValue(tc) == null))
         {
             var first = Make(f.Name + "0", cars[0].transform);
-            first.SetActive(f.Name == "AmtrakCoaches");
+            first.SetActive(f.Name == (subway ? "Subways" : "UnionPacificBoxCars"));
             f.SetValue(tc, new[] { first.transform });
         }
 
@@ -374,9 +402,6 @@ public static class Scenes
         if (!opposite)
             foreach (FieldInfo f in typeof(TrainController).GetFields().Where(f => f.FieldType == typeof(Camera) && f.Name.StartsWith("Camera") && f.Name != "CameraMain" && f.Name != "CameraRear"))
                 ((Camera)f.GetValue(tc)).gameObject.AddComponent<TouchLook>();
-        // Tenders and B units show only with the engines that pull them
-        foreach (FieldInfo f in typeof(TrainController).GetFields().Where(f => f.FieldType == typeof(Transform) && (f.Name.Contains("Tender") || f.Name.StartsWith("EmdF9B"))))
-            ((Transform)f.GetValue(tc)).gameObject.SetActive(false);
         return new LevelTrain { Controller = tc, Doubles = doubles };
     }
 
@@ -511,6 +536,7 @@ public static class Scenes
             var terrain = Make("Terrain" + (i + 1), null, new Vector3(-100, -1, -200), "Ground", typeof(Terrain), typeof(TerrainCollider), typeof(TerrainPainter));
             terrain.GetComponent<TerrainPainter>().TerrainNumber = i + 1;
             var data = terrain.GetComponent<Terrain>().terrainData;
+            data.splatPrototypes = SplatLayers();
             var box = terrain.GetComponent<TerrainCollider>();
             box.center = new Vector3(data.size.x / 2, -0.5f, data.size.z / 2);
             box.size = new Vector3(data.size.x, 1, data.size.z);

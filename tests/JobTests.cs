@@ -7,14 +7,17 @@ using Xunit;
 public class JobTests : GameTest
 {
     [Fact]
-    public void Job01_DriveReverseBrakeAndRestartWithTheCarsBehind()
+    public void Job01_DriveReverseBrakeAndRestartWithTheTenderAndCarsBehind()
     {
         TrainController train = Start();
+        Press("w", 3);
         Press("d", 3);
         Assert.Equal(3f, train.SplineCurvy.Speed);
         Host.Wait(5);
         Assert.True(train.SplineCurvy.Distance > 160);
-        Assert.Equal(train.SplineCurvy.Distance - 7.85f, train.Carts[0].Distance, 0);
+        Assert.True(train.GetTenderActive() && train.TenderGreen.gameObject.activeInHierarchy);
+        Assert.InRange(Vector3.Distance(train.transform.position, train.TenderGreen.position), 8.5, 8.8);
+        Assert.InRange(train.TenderController.Distance - train.Carts[0].Distance, 3, 4);
         Assert.Equal(train.Carts[0].Distance - 7.85f, train.Carts[1].Distance, 0);
 
         Host.Run("click GUIController.Breaks");
@@ -46,6 +49,13 @@ public class JobTests : GameTest
         Host.Run("click GUIController.ChangeCamera");
         Assert.True(train.InsideCab);
         Assert.False(driver.DriverModels[0].activeSelf);
+
+        // The Subway level starts in the R160's cab and steps through its subway engines
+        train = Start("Subway");
+        Assert.Contains("camera: CameraR160", Host.Screen());
+        Host.Run("click GUIController.ChangeEngine");
+        Assert.Equal(19, train.SelectedEngine);
+        Assert.Contains("camera: Camera1995TubeStock", Host.Screen());
     }
 
     [Fact]
@@ -152,6 +162,7 @@ public class JobTests : GameTest
     public void Job09_PassengersBoardAtTheStationWithTheDoorOpen()
     {
         Start();
+        Press("c", 2);
         Host.Wait(5);
         Assert.Empty(GameObject.FindGameObjectsWithTag("Passenger"));
         Host.Run("click TrainController.ToggleDoorOpen");
@@ -196,6 +207,7 @@ public class JobTests : GameTest
         TrainController train = Start();
         var signal = Object.FindObjectOfType<SignalSwitcher>();
         var signalNew = Object.FindObjectOfType<SignalSwitcherNew>();
+        Assert.True(signalNew.GreenLight.activeSelf && !signalNew.RedLight.activeSelf && !signalNew.Signals[2].activeSelf);
         train.SplineCurvy.Distance = 840;
         Press("d", 5);
         Host.Wait(8);
@@ -204,6 +216,13 @@ public class JobTests : GameTest
         Host.Run("click GUIController.Breaks");
         Host.Wait(25);
         Assert.True(signal.SignalGreen.gameObject.activeSelf && signalNew.GreenLight.activeSelf);
+
+        // In 2-player mode the opposite train turns them red as it passes
+        PlayerPrefs.SetString("OppositeTrain", "True");
+        Start();
+        signalNew = Object.FindObjectOfType<SignalSwitcherNew>();
+        Host.Wait(20);
+        Assert.True(signalNew.RedLight.activeSelf && Object.FindObjectOfType<SignalSwitcher>().SignalRed.gameObject.activeSelf);
     }
 
     [Fact]
@@ -230,6 +249,12 @@ public class JobTests : GameTest
         Assert.Null(GameObject.Find("TreeFar"));
         Assert.False(GameObject.Find("Window").GetComponent<Renderer>().enabled);
         Assert.Equal(0, GameObject.Find("Fences").transform.childCount);
+        Scenes.Current.Train.SplineCurvy.Distance = 1150;
+        Host.Wait(0.1f);
+        Assert.True(GameObject.Find("Window").GetComponent<Renderer>().enabled);
+        Scenes.Current.Train.SplineCurvy.Distance = 150;
+        Host.Wait(0.1f);
+        Assert.False(GameObject.Find("Window").GetComponent<Renderer>().enabled);
 
         PlayerPrefs.SetString("PerformanceLevel", "High");
         Start();
@@ -286,8 +311,10 @@ public class JobTests : GameTest
         PlayerPrefs.SetFloat("TER4-255-255", 0.5f);
         Assert.Equal(new Vector3(1, 2, 3), PlayerPrefsX.GetVector3("PlacedObjectsPosition3-2"));
         Assert.True(PlayerPrefsX.GetBool("PlacedObjectsRotate3-2"));
-        Host.Start("Menu3d");
-        Host.Run("click TrackSelector.ClearAllEnvironments");
+        PlayerPrefs.Save();
+        System.Console.SetIn(new System.IO.StringReader("click TrackSelector.ClearAllEnvironments\n"));
+        Program.Main(new[] { "Menu3d" });
+        PlayerPrefs.Reload();
         foreach (string key in new[] { "PlacedObjectsPosition3-2", "PlacedObjectsRotate3-2", "PlacedObjectsIndex3-2", "TrackMarkerPosition1-2", "TrackMarkerSplineName1-2", "TER4-255-255" })
             Assert.False(PlayerPrefs.HasKey(key), key);
     }
@@ -352,7 +379,12 @@ public class JobTests : GameTest
     [Fact]
     public void Job21_SceneHelpersOnTheFirstFrame()
     {
+        var log = new System.IO.StringWriter();
+        System.IO.TextWriter stderr = System.Console.Error;
+        System.Console.SetError(log);
         Start();
+        System.Console.SetError(stderr);
+        Assert.Contains("Alpha Layers:2", log.ToString());
         Assert.Equal(System.DateTime.Now.Month == 12 || System.DateTime.Now.Month == 1 && System.DateTime.Now.Day < 4, GameObject.Find("ChristmasTree") != null);
         Assert.Equal(new Vector3(16.5f, 5, 17), GameObject.Find("Flag").transform.position);
         var buildings = GameObject.Find("Buildings");

@@ -102,6 +102,7 @@ public class RuleTests : GameTest
     public void TheDoorShutsWhenTheTrainMovesAndNoPassengerBoards()
     {
         TrainController train = Start();
+        Press("c", 2);
         Host.Run("click TrainController.ToggleDoorOpen");
         Press("d", 3);
         Assert.False(train.DoorOpen);
@@ -246,6 +247,8 @@ public class RuleTests : GameTest
 
         Host.Run("click CustomEnvironment.ChangeTerrain");
         Assert.Equal("Sand", editor.GroundMaterial.mainTexture.name);
+        Assert.Same(editor.Terrains[0], Terrain.activeTerrain.gameObject);
+        Assert.Equal("Sand", Terrain.activeTerrain.terrainData.splatPrototypes[1].texture.name);
 
         Host.Run("click CustomEnvironment.ClearAll");
         Assert.Empty(editor.PlacedObjectsPosition);

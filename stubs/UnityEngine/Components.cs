@@ -206,8 +206,9 @@ namespace UnityEngine
     {
         float[,] heights = new float[257, 257];
         public Vector3 size = new Vector3(1000, 600, 1000);
-        public int alphamapLayers = 1, alphamapResolution = 512;
+        public int alphamapResolution = 512;
         public SplatPrototype[] splatPrototypes = new SplatPrototype[0];
+        public int alphamapLayers => splatPrototypes.Length;
         public int heightmapResolution
         {
             get => heights.GetLength(0);

@@ -21,18 +21,18 @@ namespace UnityEngine
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator routine;
         internal bool done;
-        float resumeAt;
+        double resumeAt;
         Coroutine waitingOn;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; this.routine = routine; }
 
         internal void Step()
         {
-            if (done || Time.time < resumeAt || (waitingOn != null && !waitingOn.done)) return;
+            if (done || Engine.clock < resumeAt || (waitingOn != null && !waitingOn.done)) return;
             waitingOn = null;
             if (!routine.MoveNext()) { done = true; return; }
             object yielded = routine.Current;
-            if (yielded is WaitForSeconds wait) resumeAt = Time.time + wait.seconds;
+            if (yielded is WaitForSeconds wait) resumeAt = Engine.clock + wait.seconds;
             else if (yielded is Coroutine other) waitingOn = other;
             else if (yielded is IEnumerator nested) waitingOn = owner.StartCoroutine(nested);
         }
@@ -48,6 +48,8 @@ namespace UnityEngine
         static string pendingScene;
         static bool loading;
         internal static string activeScene = "";
+        /// <summary>The simulated clock, kept in double so that waits of whole frames end on the same frame each time.</summary>
+        internal static double clock;
 
         /// <summary>Registers a scene of the build list with the code that lays out its objects.</summary>
         public static void RegisterScene(string name, int buildIndex, Action build) => scenesByName[name] = (buildIndex, build);
@@ -81,7 +83,8 @@ namespace UnityEngine
         public static void Step(float dt)
         {
             Time.deltaTime = dt;
-            Time.time += dt;
+            clock += dt;
+            Time.time = (float)clock;
             Time.timeSinceLevelLoad += dt;
             var live = Behaviours();
             foreach (MonoBehaviour b in live)
