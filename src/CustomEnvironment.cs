@@ -708,6 +708,7 @@ public class CustomEnvironment : MonoBehaviour {
             PlacedObjectsIndex.RemoveAt(PlacedObjectsIndex.Count - 1);
             PlacedObjectsPosition.RemoveAt(PlacedObjectsPosition.Count - 1);
             PlacedObjectsRotate.RemoveAt(PlacedObjectsRotate.Count - 1);
+            UpdateScreenCounter();
 
             StackIndex--;
             // After ten undos StackIndex reaches -1 and the guard above stops further undo, even
@@ -738,9 +739,7 @@ public class CustomEnvironment : MonoBehaviour {
             
         }
         
-        // The label reads "/50" here but "/100" in UpdateScreenCounter; the next placement
-        // overwrites it.
-        ObjectCounter.text = PlacedObjectsPosition.Count + "/50";
+        ObjectCounter.text = PlacedObjectsPosition.Count + "/100";
     }
 
     void ChangeTerrainTexture()

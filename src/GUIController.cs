@@ -545,7 +545,8 @@ public class GUIController : MonoBehaviour
 
 
         // N swaps night and day only when the skybox is the day or night material, so from the
-        // rain skybox it does nothing.
+        // rain skybox it does nothing. Day() picks the rain skybox when no rain falls, so N puts
+        // the clear day sky back itself.
         if (Input.GetKeyDown(KeyCode.N)) 
         {
             if (RenderSettings.skybox == dayMaterial)
@@ -555,6 +556,8 @@ public class GUIController : MonoBehaviour
             else if (RenderSettings.skybox == nightMaterial)
             {
                 Day();
+                RenderSettings.skybox = dayMaterial;
+                RenderSettings.fog = false;
             }
         }
         
@@ -679,16 +682,10 @@ void CaptureKeyboard()
         BackToMenu();
     }
 
+    // Space brakes and releases as the Breaks button does
     if (Input.GetKeyDown("space"))
         {
-            if (Train.SplineCurvy.Speed != 0.0f)
-            {
-                StopTrain();
-            }
-            else
-            {
-                StartTrain();
-            }
+            Breaks();
         }
         else if (Input.GetKeyDown(KeyCode.Escape))
         {
@@ -920,7 +917,8 @@ void CaptureKeyboard()
     }
 
     /// <summary>
-    /// A positive StopSpeed steps forward and a negative one steps back. At 0 neither branch runs.
+    /// Brings the train from rest back up to StopSpeed: a positive one forward and a negative one in
+    /// reverse. At 0 neither branch runs.
     /// </summary>
     public void StartTrain()
     {
@@ -931,11 +929,11 @@ void CaptureKeyboard()
         BreakesAdjusted = true;
         if (StopSpeed > 0)
         {
-            StartCoroutine(Train.FasterWait());
+            StartCoroutine(Train.FasterWait(StopSpeed));
         }
         else if (StopSpeed < 0)
         {
-            StartCoroutine(Train.SlowerWait());
+            StartCoroutine(Train.SlowerWait(StopSpeed));
         }
         
         BreakesAdjusted = false;

@@ -68,7 +68,7 @@ public class SoundManager : MonoBehaviour {
 
 				// Volume is |speed| / 10, capped at 0.7. For example, a speed of 4 gives 0.4 and a
 				// speed of 12 gives 0.7.
-				float Speed = EngineController.GetSpeed() / 10;
+				float Speed = EngineController.GetSpeed() / 10f;
 				if(Speed < 0){
 					Speed = Speed * -1;
 				}

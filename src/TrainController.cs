@@ -497,8 +497,8 @@ public class TrainController : MonoBehaviour
     }
 
     /// <summary>
-    /// Uses the StopSpeed recorded by StopTrain to pick a direction. Each coroutine only loops
-    /// while the speed is on its own side of zero.
+    /// Uses the StopSpeed recorded by StopTrain to pick a direction, and steps the speed back up to
+    /// it from rest, forward for a positive one and in reverse for a negative one.
     /// </summary>
     public void StartTrain()
     {
@@ -511,11 +511,11 @@ public class TrainController : MonoBehaviour
 
         if (StopSpeed > 0)
         {
-            StartCoroutine(FasterWait());
+            StartCoroutine(FasterWait(StopSpeed));
         }
         else if (StopSpeed < 0)
         {
-            StartCoroutine(SlowerWait());
+            StartCoroutine(SlowerWait(StopSpeed));
         }
 
         BreakesAdjusted = false;
@@ -540,12 +540,13 @@ public class TrainController : MonoBehaviour
     }
 
     /// <summary>
-    /// Same as SlowerBreaksWait but with 0.25 s per step. From 20 that is about 10 s.
+    /// Same as SlowerBreaksWait but with 0.25 s per step, down to the target (0 unless given). From
+    /// 20 that is about 10 s.
     /// </summary>
-    public IEnumerator SlowerWait()
+    public IEnumerator SlowerWait(float target = 0)
     {
 
-        while (SplineCurvy.Speed > 0)
+        while (SplineCurvy.Speed > target)
         {
             yield return new WaitForSeconds(0.25f);
             GoSlower();
@@ -555,13 +556,13 @@ public class TrainController : MonoBehaviour
     }
 
     /// <summary>
-    /// Raises speed by 0.5 every 0.25 s while it is negative, so a reversing train comes to rest at
-    /// 0.
+    /// Raises speed by 0.5 every 0.25 s while it is below the target, so a reversing train comes to
+    /// rest at 0, or a train at rest is brought up to a given target.
     /// </summary>
-    public IEnumerator FasterWait()
+    public IEnumerator FasterWait(float target = 0)
     {
 
-        while (SplineCurvy.Speed < 0)
+        while (SplineCurvy.Speed < target)
         {
             yield return new WaitForSeconds(0.25f);
             GoFaster();
@@ -1233,6 +1234,7 @@ public class TrainController : MonoBehaviour
 
 
         HideCabs();
+        ToggleInsiteCabView(false);
 
         CameraRear.gameObject.SetActive(true);
 
@@ -1247,6 +1249,7 @@ public class TrainController : MonoBehaviour
         }
 
         HideCabs();
+        ToggleInsiteCabView(false);
 
         GroundCamera.gameObject.SetActive(true);
 

@@ -26,6 +26,12 @@ public class JobTests : GameTest
         Host.Run("click GUIController.Breaks");
         Host.Wait(4);
         Assert.Equal(3f, train.SplineCurvy.Speed);
+        Press("space");
+        Host.Wait(2);
+        Assert.Equal(0f, train.SplineCurvy.Speed);
+        Press("space");
+        Host.Wait(4);
+        Assert.Equal(3f, train.SplineCurvy.Speed);
 
         Press("a", 6);
         Host.Wait(1);
@@ -62,12 +68,14 @@ public class JobTests : GameTest
     public void Job03_CameraViewsWalkInsideCoachRearGroundFrontTopOutside()
     {
         TrainController train = Start();
+        var driver = Object.FindObjectOfType<DriverController>().DriverModels[0];
         var views = new[] { ("Inside", "CameraSD70"), ("Rear", "CameraRear"), ("Ground", "GroundCamera"), ("Front Camera", "FrontCamera"), ("Top Camera", "TopCamera"), ("Outside", "CameraMain") };
         foreach (var (text, camera) in views)
         {
             Host.Run("click GUIController.ChangeCamera");
             Assert.Contains("CameraText=" + text, Host.Screen());
             Assert.Contains("camera: " + camera, Host.Screen());
+            Assert.Equal(text != "Inside", driver.activeSelf);
         }
     }
 
@@ -94,6 +102,11 @@ public class JobTests : GameTest
         Assert.True(light.enabled);
         Host.Run("key n");
         Assert.Equal("Night", gui.WeatherText.text);
+        Host.Run("key n");
+        Assert.Equal("Day", gui.WeatherText.text);
+        Assert.True(RenderSettings.skybox == gui.dayMaterial && !RenderSettings.fog);
+        Host.Run("key n");
+        Assert.Equal("Night", gui.WeatherText.text);
     }
 
     [Fact]
@@ -104,6 +117,8 @@ public class JobTests : GameTest
         Assert.Same(sound.IdleSound, sound.GetComponent<AudioSource>().clip);
         Press("d", 3);
         Assert.Same(sound.SlowSound, sound.GetComponent<AudioSource>().clip);
+        Host.Frames(1);
+        Assert.Equal(0.3f, sound.TrainTrundleSound.volume, 3);
         Press("d", 17);
         Assert.Same(sound.FastSound, sound.GetComponent<AudioSource>().clip);
         Host.Frames(1);
@@ -238,6 +253,10 @@ public class JobTests : GameTest
         train.SplineCurvy.Distance = 150;
         Host.Wait(1);
         Assert.Equal(5f, road.myWalker.Speed);
+        // The engine 47 past the crossing, its last car on it
+        train.SplineCurvy.Distance = 798;
+        Host.Wait(1);
+        Assert.Equal(0f, road.myWalker.Speed);
     }
 
     [Fact]
@@ -283,6 +302,7 @@ public class JobTests : GameTest
         Assert.Equal(2, editor.PlacedObjectsPosition.Count);
         Host.Run("click CustomEnvironment.UndoPlacement");
         Assert.Single(editor.PlacedObjectsPosition);
+        Assert.Equal("1/100", editor.ObjectCounter.text);
 
         Host.Run("click CustomEnvironment.ToggleTerrainEditMode");
         Host.Run("mouse 640 300 down");

@@ -30,6 +30,11 @@ public class RuleTests : GameTest
         Assert.Equal(0.5f, train.SplineCurvy.Speed);
         Host.Wait(1);
         Assert.Equal(0f, train.SplineCurvy.Speed);
+        Press("space");
+        Host.Wait(0.3f);
+        Assert.Equal(0.5f, train.SplineCurvy.Speed);
+        Host.Wait(1);
+        Assert.Equal(1f, train.SplineCurvy.Speed);
     }
 
     [Fact]
@@ -252,6 +257,7 @@ public class RuleTests : GameTest
 
         Host.Run("click CustomEnvironment.ClearAll");
         Assert.Empty(editor.PlacedObjectsPosition);
+        Assert.Equal("0/100", editor.ObjectCounter.text);
         Assert.Null(GameObject.Find("Item0"));
 
         Host.Run("key escape");
