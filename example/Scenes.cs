@@ -230,7 +230,6 @@ public static class Scenes
             ground.GetComponent<Terrain>().terrainData.splatPrototypes = SplatLayers();
             ground.GetComponent<SplatTest>().Ground = ground.GetComponent<Terrain>();
         }
-        Make("Smoke", train.Controller.transform, new Vector3(0, 4, 2), "SmokeLarge", typeof(ParticleSystem));
 
         if (name == "Shunting1") BuildShuntingCars(train.Controller, main);
         return parts;
@@ -283,7 +282,7 @@ public static class Scenes
         tc.Carts = cars;
         tc.CartTransforms = cars.Select(c => c.transform).ToArray();
 
-        // Engines, each with its sound manager, and their information
+        // Engines, each with its sound manager (and the steam engines with their steam), and their information
         tc.Engines = new Transform[EngineCount];
         tc.MySoundManager = new SoundManager[EngineCount];
         TrainInfo info = tc.TrainInformation = sharedInfo ?? Add<TrainInfo>("TrainInfo", root.transform);
@@ -293,6 +292,7 @@ public static class Scenes
             var body = Make("Engine" + i, engine.transform, default, null, typeof(MeshRenderer), typeof(AudioSource));
             body.SetActive(i == tc.SelectedEngine);
             tc.Engines[i] = body.transform;
+            if (i % 3 == 0) Make("Smoke", body.transform, new Vector3(0, 4, 2), "SmokeLarge", typeof(ParticleSystem));
             var sound = body.AddComponent<SoundManager>();
             sound.EngineController = tc;
             FillBlanks(sound);

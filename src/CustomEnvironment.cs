@@ -326,7 +326,7 @@ public class CustomEnvironment : MonoBehaviour {
             if (CurrentItem != null && CurrentItem.tag == "BlankTarget")
                 Destroy(CurrentItem);
         }
-        else if (Input.touchCount > 1 || Input.GetMouseButtonDown(1))
+        else if ((Input.touchCount > 1 || Input.GetMouseButtonDown(1)) && CurrentItem == null)
         {
             CurrentItem = Instantiate(EmptyPrefabItem, StartingPrefabPos.position, EnvironmentItems[PrefabID].gameObject.transform.rotation, EnvironmentParentObject);
             followCamera.target = CurrentItem.transform;

@@ -56,10 +56,10 @@ public class ModifyPrefab : MonoBehaviour {
         GetComponent<cakeslice.Outline>().enabled = true;
         if (CustomEnvironmentController != null)
         {
-            if (CustomEnvironmentController.CurrentItem != null)
+            if (CustomEnvironmentController.CurrentItem != null && CustomEnvironmentController.CurrentItem != gameObject)
             {
-                // Any held item is destroyed before this one is taken over, so the editor never
-                // holds two at once.
+                // Any other held item is destroyed before this one is taken over, so the editor
+                // never holds two at once; this one, still held, is kept.
                 Destroy(CustomEnvironmentController.CurrentItem);
             }
             CustomEnvironmentController.CurrentItem = gameObject;

@@ -124,7 +124,7 @@ public class ShareScore : MonoBehaviour {
 		Debug.Log("Post Score: " + Score);
 		if (!authenticated) {
 			Social.localUser.Authenticate ((bool success) => {
-				authenticated = true;
+				authenticated = success;
 				ReportScoreGoogle (Score, LeaderBoard);
 			});
 		} else {
@@ -135,7 +135,7 @@ public class ShareScore : MonoBehaviour {
 		Debug.Log("Post Crashes: " + Crashes);
 		if (!authenticated) {
 			Social.localUser.Authenticate ((bool success) => {
-				authenticated = true;
+				authenticated = success;
 				ReportScoreGoogle (Crashes, CrashesLeaderBoard);
 			});
 		} else {
@@ -146,7 +146,7 @@ public class ShareScore : MonoBehaviour {
 		Debug.Log("Post Distance: " + DistanceTraveled);
 		if (!authenticated) {
 			Social.localUser.Authenticate ((bool success) => {
-				authenticated = true;
+				authenticated = success;
 				ReportScoreGoogle (DistanceTraveled, DistanceLeaderBoard);
 			});
 		} else {

@@ -51,9 +51,9 @@ public class SoundManager : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		// This is found again every frame, so it picks up every object tagged SmokeLarge in the
-		// scene, not only this train's.
-		Steam = GameObject.FindGameObjectsWithTag("SmokeLarge");
+		// This is found again every frame: the objects tagged SmokeLarge on this engine only, so
+		// that each steam object is turned by its own engine's flag alone.
+		Steam = System.Array.FindAll(GameObject.FindGameObjectsWithTag("SmokeLarge"), s => s.transform.IsChildOf(transform));
 		if(EngineController.IsOppositeTrain)
 		{
 			TrainTrundleSound.volume = 0;

@@ -22,7 +22,7 @@ public class TouchCamera : MonoBehaviour {
             oldTouchPositions[0] = null;
             oldTouchPositions[1] = null;
         }
-        else if (Input.touchCount == 1 || Input.GetMouseButton(0))
+        else if (Input.touchCount == 1)
         {
             // The first one-finger frame, including right after a pinch, only records the
             // position, so the view does not jump.

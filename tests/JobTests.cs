@@ -127,6 +127,16 @@ public class JobTests : GameTest
         Assert.Same(sound.HornSound, sound.HornSoundSource.lastOneShot);
         Press("b");
         Assert.Same(sound.BellSound, sound.HornSoundSource.lastOneShot);
+
+        // Reversing turns the engine's own steam, not the opposite train's
+        PlayerPrefs.SetString("OppositeTrain", "True");
+        train = Start();
+        Transform steam = train.Engines[9].GetComponentInChildren<ParticleSystem>().transform;
+        Transform otherSteam = Scenes.Current.OppositeTrain.Engines[9].GetComponentInChildren<ParticleSystem>().transform;
+        Press("a", 3);
+        Host.Frames(1);
+        Assert.NotEqual(Vector3.zero, steam.localEulerAngles);
+        Assert.Equal(Vector3.zero, otherSteam.localEulerAngles);
     }
 
     [Fact]
@@ -359,6 +369,11 @@ public class JobTests : GameTest
         Assert.Contains("DistanceText=Distance:100 km", Host.Screen());
         Host.Run("click ShareScore.PostAllScores");
         Assert.Equal(3, GooglePlayGames.PlayGamesPlatform.Instance.Reported.Count);
+        // The sign-in failed, so the next posts try it again
+        var signIn = new SignInCounter();
+        Social.Active = signIn;
+        Host.Run("click ShareScore.PostAllScores");
+        Assert.Equal(3, signIn.Attempts);
 
         PlayerPrefs.SetString("Metric", "False");
         Host.Run("scene Menu3d");
@@ -433,4 +448,14 @@ public class JobTests : GameTest
         Host.Frames(1);
         Assert.Equal(train.SelectedEngine, opposite.SelectedEngine);
     }
+}
+
+/// <summary>A sign-in service that counts the attempts and refuses each.</summary>
+class SignInCounter : UnityEngine.SocialPlatforms.ISocialPlatform, UnityEngine.SocialPlatforms.ILocalUser
+{
+    public int Attempts;
+    public UnityEngine.SocialPlatforms.ILocalUser localUser => this;
+    public void Authenticate(System.Action<bool> callback) { Attempts++; callback(false); }
+    public void ReportScore(long score, string board, System.Action<bool> callback) => callback(false);
+    public void ShowLeaderboardUI() { }
 }

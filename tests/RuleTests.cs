@@ -218,6 +218,18 @@ public class RuleTests : GameTest
         Host.Run("touch 600 300 began");
         Host.Run("touch 640 300 moved");
         Assert.NotEqual(before, cab.localRotation);
+
+        // Two fingers spread to twice their distance halve the top camera's size, mouse held or not
+        Host.Run("touch 640 300 ended");
+        Host.Run("click TrainController.TopCameraView");
+        Camera top = Object.FindObjectOfType<TouchCamera>().camera;
+        float size = top.orthographicSize;
+        Input.SetMouse(0, new Vector3(600, 300, 0), true);
+        Input.touches = new[] { new Touch { position = new Vector2(600, 300) }, new Touch { position = new Vector2(700, 300) } };
+        Host.Frames(1);
+        Input.touches = new[] { new Touch { position = new Vector2(550, 300) }, new Touch { position = new Vector2(750, 300) } };
+        Host.Frames(1);
+        Assert.Equal(size / 2, top.orthographicSize, 3);
     }
 
     /// <summary>Where the main camera shows a point, in pixels.</summary>
@@ -244,6 +256,22 @@ public class RuleTests : GameTest
         Host.Run("mouse 700 300 up");
         Assert.True(placed.transform.position.x > 0 && editor.CurrentItem == null);
         Assert.NotEqual(editor.PlacedObjectsPosition[0], placed.transform.position);
+
+        // Let go over the side panel, it stays held, and taking it again keeps it
+        seen = ScreenPoint(placed.transform.position);
+        Host.Run(System.FormattableString.Invariant($"mouse {seen.x:F1} {seen.y:F1} down"));
+        Host.Run("mouse 1200 300 up");
+        seen = ScreenPoint(placed.transform.position);
+        Host.Run(System.FormattableString.Invariant($"mouse {seen.x:F1} {seen.y:F1} down"));
+        Assert.True(placed != null && editor.CurrentItem == placed);
+        Host.Run("mouse 700 300 up");
+
+        // Two fingers held spawn one blank target to follow, not one a frame
+        Input.touches = new[] { new Touch { position = new Vector2(600, 300) }, new Touch { position = new Vector2(700, 300) } };
+        Host.Frames(3);
+        Assert.Single(GameObject.FindGameObjectsWithTag("BlankTarget"));
+        Input.touches = new Touch[0];
+        Host.Frames(1);
 
         Host.Run("click CustomEnvironment.ChangeRotation");
         Host.Run("click CustomEnvironment.NextPrefab");

@@ -194,6 +194,7 @@ namespace UnityEngine
 
         public Transform parent => parentValue;
         public int childCount => children.Count;
+        public bool IsChildOf(Transform p) => this == p || parentValue != null && parentValue.IsChildOf(p);
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         public void SetParent(Transform p) => SetParent(p, true);
