@@ -60,6 +60,8 @@ public class AdController : MonoBehaviour
         // Test if ad loaded, and play it
         if (!ShownAd && interstitial != null && interstitial.IsLoaded())
         {
+            // This handler takes the place of HandleOnAdClosed, so the next level loads once.
+            interstitial.OnAdClosed -= HandleOnAdClosed;
             interstitial.OnAdClosed +=
                 (object sender, EventArgs e) => {
                 LoadNextLevel();
@@ -76,7 +78,7 @@ public class AdController : MonoBehaviour
 
     public void LoadMainMenu()
     {
-        if (interstitial != null && interstitial.IsLoaded())
+        if (interstitial != null)
         {
             interstitial.Destroy();
         }
@@ -114,8 +116,8 @@ public class AdController : MonoBehaviour
     {
         Debug.Log("Load Next Level");
 
-        // Destroy is called only when the ad reports loaded.
-        if (interstitial != null && interstitial.IsLoaded())
+        // The ad is destroyed whether or not it is still loaded, as a shown one no longer is.
+        if (interstitial != null)
         {
             interstitial.Destroy();
         }

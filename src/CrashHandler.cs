@@ -319,8 +319,9 @@ public class CrashHandler : MonoBehaviour
 
     void TraverseHierarchy(Transform parent)
     {
-        // Particle systems get no collider, so effects do not collide.
-        if (parent.gameObject.GetComponent<MeshRenderer>() != null && parent.gameObject.GetComponent<ParticleSystem>() == null)
+        // Particle systems get no collider, so effects do not collide, and a mesh that has a box
+        // collider from an earlier crash gets no second one.
+        if (parent.gameObject.GetComponent<MeshRenderer>() != null && parent.gameObject.GetComponent<ParticleSystem>() == null && parent.gameObject.GetComponent<BoxCollider>() == null)
         {
             parent.gameObject.AddComponent<BoxCollider>();
         }

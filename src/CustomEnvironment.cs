@@ -551,8 +551,8 @@ public class CustomEnvironment : MonoBehaviour {
 
     public void SaveEnvironment()
     {
-        //Deleted Saved Keys
-        for(int i = 0; i < EnvironmentItems.Length - 1; i++)
+        //Deleted Saved Keys, every index of the last save
+        for(int i = 0; i < PlayerPrefs.GetInt("PlacedObjectsCount-" + TrackIndex); i++)
         {
             if(PlayerPrefs.HasKey("PlacedObjectsPosition" + i + "-" + TrackIndex))
             {

@@ -74,6 +74,10 @@ public class DoubleEngineController : MonoBehaviour
                     DoubleEngineButton.gameObject.SetActive(true);
                     NewDoubleEngineButton.gameObject.SetActive(true);
                 }
+                else {
+                    DoubleEngineButton.gameObject.SetActive(false);
+                    NewDoubleEngineButton.gameObject.SetActive(false);
+                }
             }
             else {
                 DoubleEngineButton.gameObject.SetActive(true);

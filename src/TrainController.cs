@@ -1825,6 +1825,8 @@ public class TrainController : MonoBehaviour
 
     public void FixedUpdate()
     {
+        // Score and distance are the player's, so the opposite train adds nothing.
+        if (IsOppositeTrain) return;
         try
         {
             // 0.000277778 is about 1/3600, so this adds speed × 6 / 3600 per second. At speed 20
@@ -1877,6 +1879,11 @@ public class TrainController : MonoBehaviour
                 {
                     if (SplineCurvy.Spline.name == "MainSpline" && SplineCurvy.Distance < 50f && SplineCurvy.Dir == 1)
                     {
+                        // Later loops are recorded for each engine too.
+                        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != "CustomEnvironment")
+                        {
+                            TrainInformation.TrainInformation[SelectedEngine].LoopCompleted = true;
+                        }
                         if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "Desert")
                         {
                             AchievementStatus.EarnAchievements("More Sand");
