@@ -282,7 +282,7 @@ public static class Scenes
         tc.Carts = cars;
         tc.CartTransforms = cars.Select(c => c.transform).ToArray();
 
-        // Engines, each with its sound manager (and the steam engines with their steam), and their information
+        // Engines, each with its sound manager (a steam engine with its steam), and their information
         tc.Engines = new Transform[EngineCount];
         tc.MySoundManager = new SoundManager[EngineCount];
         TrainInfo info = tc.TrainInformation = sharedInfo ?? Add<TrainInfo>("TrainInfo", root.transform);
