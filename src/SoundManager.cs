@@ -119,7 +119,6 @@ public class SoundManager : MonoBehaviour {
 					// changes, not on every frame.
 					if(SteamRotated == false) {
 						RevertVector = new Vector3(-70,0,180);
-						Vector3 ProcentVector = RevertVector * 0.1f;
 						foreach(GameObject SmokeIn in Steam)
 						{
 							SmokeIn.transform.Rotate(RevertVector);
@@ -224,10 +223,10 @@ public class SoundManager : MonoBehaviour {
 			}
 		}
 
-		float Procent15 = topSpeed * 0.21f;
-		float Procent30 = topSpeed * 0.42f;
-		float Procent45 = topSpeed * 0.63f;
-		float Procent60 = topSpeed * 0.84f;
+		float Procent21 = topSpeed * 0.21f;
+		float Procent42 = topSpeed * 0.42f;
+		float Procent63 = topSpeed * 0.63f;
+		float Procent84 = topSpeed * 0.84f;
 		if(speed == 0){
 				TrainTrundleSound.Stop();
 				if(GetComponent<AudioSource>().clip == IdleSound){
@@ -237,7 +236,7 @@ public class SoundManager : MonoBehaviour {
 				GetComponent<AudioSource>().Play();
 
 		}
-		else if (speed < Procent15  && speed > -Procent15){
+		else if (speed < Procent21  && speed > -Procent21){
 			if(TrainTrundleSound != null){
 					if(TrainTrundleSound.isPlaying == false)
 					{
@@ -252,7 +251,7 @@ public class SoundManager : MonoBehaviour {
 				GetComponent<AudioSource>().clip = SlowSound;
 				GetComponent<AudioSource>().Play();
 
-		} else if(speed < Procent30  && speed > -Procent30){
+		} else if(speed < Procent42  && speed > -Procent42){
 			if(TrainTrundleSound != null){
 					if(TrainTrundleSound.isPlaying == false)
 					{
@@ -264,7 +263,7 @@ public class SoundManager : MonoBehaviour {
 				}
 				GetComponent<AudioSource>().clip = MediumSound;
 				GetComponent<AudioSource>().Play();			
-		} else if(speed < Procent45  && speed > -Procent45){
+		} else if(speed < Procent63  && speed > -Procent63){
 			if(TrainTrundleSound != null){
 					if(TrainTrundleSound.isPlaying == false)
 					{
@@ -276,7 +275,7 @@ public class SoundManager : MonoBehaviour {
 				}
 				GetComponent<AudioSource>().clip = FastSound;
 				GetComponent<AudioSource>().Play();
-		} else if(speed < Procent60  && speed > -Procent60){
+		} else if(speed < Procent84  && speed > -Procent84){
 			if(TrainTrundleSound != null){
 					if(TrainTrundleSound.isPlaying == false)
 					{
