@@ -60,31 +60,31 @@ public class CartSpacer : MonoBehaviour
     /// </summary>
     private float GetCustomDistance(float distance)
     {
-        if (trainController.SelectedEngine == 24)
+        if (trainController.SelectedEngine == TrainController.EMDF9)
         {
             distance = 9.9f;
         }
-        else if (trainController.SelectedEngine == 42)
+        else if (trainController.SelectedEngine == TrainController.EMD9176)
         {
             distance = 9.9f;
         }
-        else if (trainController.SelectedEngine == 25)
+        else if (trainController.SelectedEngine == TrainController.MalardPeckett)
         {
             distance = 5.4f;
         }
-        else if (trainController.SelectedEngine == 17)
+        else if (trainController.SelectedEngine == TrainController.NYCHudsonS7J3442)
         {
             distance = 8.4f;
         }
-        else if (trainController.SelectedEngine == 28)
+        else if (trainController.SelectedEngine == TrainController.ChallengerSteam)
         {
             distance = 9.8f;
         }
-        else if (trainController.SelectedEngine == 30)
+        else if (trainController.SelectedEngine == TrainController.BaldwinSteam1600)
         {
             distance = 2f;
         }
-        else if (trainController.SelectedEngine == 31)
+        else if (trainController.SelectedEngine == TrainController.NorthernSteam694)
         {
             distance = 11.5f;
         }
@@ -100,7 +100,7 @@ public class CartSpacer : MonoBehaviour
         {
             distance = 5.9f;
         }
-        else if (trainController.SelectedEngine == 41)
+        else if (trainController.SelectedEngine == TrainController.JinpengSteamJClass484)
         {
             distance = 8.2f;
         }
@@ -247,31 +247,31 @@ public class CartSpacer : MonoBehaviour
             {
                 BufferMinDistance += 5.1f;
             }
-            else if (trainController.SelectedEngine == 17)
+            else if (trainController.SelectedEngine == TrainController.NYCHudsonS7J3442)
             {
                 BufferMinDistance += 8.2f;
             }
-            else if (trainController.SelectedEngine == 24)
+            else if (trainController.SelectedEngine == TrainController.EMDF9)
             {
                 BufferMinDistance += 9.4f;
             }
-            else if (trainController.SelectedEngine == 25)
+            else if (trainController.SelectedEngine == TrainController.MalardPeckett)
             {
                 BufferMinDistance += 5.1f;
             }
-            else if (trainController.SelectedEngine == 28)
+            else if (trainController.SelectedEngine == TrainController.ChallengerSteam)
             {
                 BufferMinDistance += 9.2f;
             }
-            else if (trainController.SelectedEngine == 31)
+            else if (trainController.SelectedEngine == TrainController.NorthernSteam694)
             {
                 BufferMinDistance += 11f;
             }
-            else if (trainController.SelectedEngine == 41)
+            else if (trainController.SelectedEngine == TrainController.JinpengSteamJClass484)
             {
                 BufferMinDistance += 8.2f;
             }
-            else if (trainController.SelectedEngine == 42)
+            else if (trainController.SelectedEngine == TrainController.EMD9176)
             {
                 BufferMinDistance += 9.4f;
             }
@@ -279,7 +279,7 @@ public class CartSpacer : MonoBehaviour
             {
                 BufferMinDistance += 1.1f;
             }
-            else if (trainController.SelectedEngine == 53)
+            else if (trainController.SelectedEngine == TrainController.SP4449)
             {
                 BufferMinDistance += 7.1f;
             }

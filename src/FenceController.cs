@@ -36,7 +36,7 @@ public class FenceController : MonoBehaviour
         }
 
         // For these SelectedEngine values all fences are hidden whatever the distance.
-        if(Trains.SelectedEngine == 18 || Trains.SelectedEngine == 27 || Trains.SelectedEngine == 39 || Trains.SelectedEngine == 43 || Trains.SelectedEngine == 44 || Trains.SelectedEngine == 3 || Trains.SelectedEngine == 8)
+        if(Trains.SelectedEngine == 18 || Trains.SelectedEngine == TrainController.TGV || Trains.SelectedEngine == TrainController.GG1Electric || Trains.SelectedEngine == 43 || Trains.SelectedEngine == 44 || Trains.SelectedEngine == 3 || Trains.SelectedEngine == 8)
         {
             foreach (Transform child in transform)
             {

@@ -191,31 +191,31 @@ public class ShuntingController : MonoBehaviour
             {
                 Distance += 5.1f;
             }
-            else if (MyTrainController.SelectedEngine == 17)
+            else if (MyTrainController.SelectedEngine == TrainController.NYCHudsonS7J3442)
             {
                 Distance += 8.2f;
             }
-            else if (MyTrainController.SelectedEngine == 24)
+            else if (MyTrainController.SelectedEngine == TrainController.EMDF9)
             {
                 Distance += 9.4f;
             }
-            else if (MyTrainController.SelectedEngine == 25)
+            else if (MyTrainController.SelectedEngine == TrainController.MalardPeckett)
             {
                 Distance += 5.1f;
             }
-            else if (MyTrainController.SelectedEngine == 28)
+            else if (MyTrainController.SelectedEngine == TrainController.ChallengerSteam)
             {
                 Distance += 9.2f;
             }
-            else if (MyTrainController.SelectedEngine == 31)
+            else if (MyTrainController.SelectedEngine == TrainController.NorthernSteam694)
             {
                 Distance += 11f;
             }
-            else if (MyTrainController.SelectedEngine == 41)
+            else if (MyTrainController.SelectedEngine == TrainController.JinpengSteamJClass484)
             {
                 Distance += 8.2f;
             }
-            else if (MyTrainController.SelectedEngine == 42)
+            else if (MyTrainController.SelectedEngine == TrainController.EMD9176)
             {
                 Distance += 9.4f;
             }
@@ -223,7 +223,7 @@ public class ShuntingController : MonoBehaviour
             {
                 Distance += 1.1f;
             }
-            else if (MyTrainController.SelectedEngine == 53)
+            else if (MyTrainController.SelectedEngine == TrainController.SP4449)
             {
                 Distance += 7.1f;
             }
