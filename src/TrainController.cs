@@ -288,13 +288,11 @@ public class TrainController : MonoBehaviour
             {
                 SplineCurvy.Speed = 0f;
                 TenderController.Speed = 0f;
-                int i = 0;
                 foreach (SplineWalkerDistance Cart in Carts)
                 {
                     // Every car must take the same speed as the engine, or CartSpacer's fixed gaps
                     // drift apart once Distance passes 100.
-                    Carts[i].Speed = 0f;
-                    i++;
+                    Cart.Speed = 0f;
                 }
             }
         }
@@ -808,7 +806,7 @@ public class TrainController : MonoBehaviour
 
     public int GetSpeed()
     {
-        return ((int)SplineCurvy.Speed);
+        return (int)SplineCurvy.Speed;
     }
 
     /// <summary>
@@ -1172,13 +1170,11 @@ public class TrainController : MonoBehaviour
         
         if (SplineCurvy.Speed <= SpeedLimit)
         {
-            SplineCurvy.Speed = (SplineCurvy.Speed + 0.5f);
+            SplineCurvy.Speed = SplineCurvy.Speed + 0.5f;
             TenderController.Speed = SplineCurvy.Speed;
-            int i = 0;
             foreach (SplineWalkerDistance Cart in Carts)
             {
-                Carts[i].Speed = SplineCurvy.Speed;
-                i++;
+                Cart.Speed = SplineCurvy.Speed;
             }
             PlayEngineSound();
             RegulateBottomSteam();
@@ -1207,13 +1203,11 @@ public class TrainController : MonoBehaviour
         }
         if (SplineCurvy.Speed >= SpeedLimit)
         {
-            SplineCurvy.Speed = (SplineCurvy.Speed - amount);
+            SplineCurvy.Speed = SplineCurvy.Speed - amount;
             TenderController.Speed = SplineCurvy.Speed;
-            int i = 0;
             foreach (SplineWalkerDistance Cart in Carts)
             {
-                Carts[i].Speed = SplineCurvy.Speed;
-                i++;
+                Cart.Speed = SplineCurvy.Speed;
             }
 
             PlayEngineSound();
