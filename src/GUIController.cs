@@ -145,8 +145,7 @@ public class GUIController : MonoBehaviour
          // input.
          if (PlayerPrefs.HasKey("StartStopped"))
             {
-                   string a = PlayerPrefs.GetString("StartStopped");
-                     if (a == "True")
+                     if (PlayerPrefs.GetString("StartStopped") == "True")
                     {
                        SpeedSlider.value = 0f;
                     }
@@ -355,12 +354,12 @@ public class GUIController : MonoBehaviour
 
         // The slider range is symmetric around zero and follows the selected engine. A
         // CurvyTopSpeed of 40 gives -40 to 40, and negative values drive in reverse.
-        float Badvalue = Train.TrainInformation.TrainInformation[Train.SelectedEngine].CurvyTopSpeed * -1;
+        float MinSpeed = Train.TrainInformation.TrainInformation[Train.SelectedEngine].CurvyTopSpeed * -1;
 
-        float Halfvalue = Train.TrainInformation.TrainInformation[Train.SelectedEngine].CurvyTopSpeed;
+        float MaxSpeed = Train.TrainInformation.TrainInformation[Train.SelectedEngine].CurvyTopSpeed;
 
-        SpeedSlider.minValue = Badvalue;
-        SpeedSlider.maxValue = Halfvalue;
+        SpeedSlider.minValue = MinSpeed;
+        SpeedSlider.maxValue = MaxSpeed;
 
         // Dead zone: values in (0, 2] and [-2, 0) snap to 0. A slider at 1.5 becomes 0, so a small
         // nudge never creeps the train forward or back.
@@ -431,13 +430,13 @@ public class GUIController : MonoBehaviour
         // SubwayStart enters and SubwayExit leaves. In reverse, the roles swap.
         if (Train.SubwayStart != null)
         {
-            float Distance = Vector3.Distance(Train.transform.position, Train.SubwayStart.position);
-            float Distance1 = Vector3.Distance(Train.transform.position, Train.SubwayExit.position);
+            float StartDistance = Vector3.Distance(Train.transform.position, Train.SubwayStart.position);
+            float ExitDistance = Vector3.Distance(Train.transform.position, Train.SubwayExit.position);
 
 
             if (Train.SplineCurvy.Speed >= 0)
             {
-                if (Distance <= 10.0f)
+                if (StartDistance <= 10.0f)
                 {
                     // Entering sets camera index 0 before ChangeCamera, which picks the inside
                     // view. Leaving sets 6, which picks the outside view.
@@ -445,7 +444,7 @@ public class GUIController : MonoBehaviour
                     Train.TrainCameraIndex = 0;
                     ChangeCamera();
                 }
-                else if (Distance1 <= 10.0f)
+                else if (ExitDistance <= 10.0f)
                 {
                     Train.Subway = false;
                     Train.TrainCameraIndex = 6;
@@ -455,13 +454,13 @@ public class GUIController : MonoBehaviour
 
             else
             {
-                if (Distance1 <= 10.0f)
+                if (ExitDistance <= 10.0f)
                 {
                     Train.Subway = true;
                     Train.TrainCameraIndex = 0;
                     ChangeCamera();
                 }
-                else if (Distance <= 10.0f)
+                else if (StartDistance <= 10.0f)
                 {
                     Train.Subway = false;
                     Train.TrainCameraIndex = 6;
@@ -1245,7 +1244,7 @@ void CaptureKeyboard()
     void Night()
     {
         RenderSettings.skybox = nightMaterial;
-        RenderSettings.fogColor = (FogNightColor);
+        RenderSettings.fogColor = FogNightColor;
         RenderSettings.fogEndDistance = 100f;
         if (SunLight != null)
         {
@@ -1295,9 +1294,9 @@ void CaptureKeyboard()
         else
         {
           
-            RenderSettings.skybox = (rainMaterial);    
+            RenderSettings.skybox = rainMaterial;    
             RenderSettings.fog = true;
-            RenderSettings.fogColor = (FogDayColor);
+            RenderSettings.fogColor = FogDayColor;
             RenderSettings.fogEndDistance = 300f;
 
         }
