@@ -135,7 +135,6 @@ public class ConnectionController : MonoBehaviour {
 
 		if (coupleController.IsCoupled || coupleController.IsBackCoupled)
 		{
-			bool t = true;
 			foreach (SplineWalkerDistance walker in Walkers)
 			{
 				if (walker.Spline != null && walker.gameObject.activeInHierarchy)
@@ -156,7 +155,7 @@ public class ConnectionController : MonoBehaviour {
 				}
 			}
 
-			return t;
+			return true;
 		}
 		else
 		{

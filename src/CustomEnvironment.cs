@@ -362,11 +362,11 @@ public class CustomEnvironment : MonoBehaviour {
             {
                 if (hit.transform.gameObject.tag == "Ground")
                 {
-                    Target = new Vector3(hit.point.x, hit.point.y, hit.point.z);
+                    Target = hit.point;
                 }
                 if (hit.transform.gameObject.tag == "Platform" && CurrentItem.name != hit.transform.gameObject.name)
                 {
-                    Target = new Vector3(hit.point.x, hit.point.y, hit.point.z);
+                    Target = hit.point;
                 }
                 else
                 {
@@ -513,9 +513,9 @@ public class CustomEnvironment : MonoBehaviour {
         foreach (DistanceCull dc in PrefabsDistanceScripts)
         {
             dc.enabled = false;
-            foreach (Transform ttt in dc.gameObject.transform)
+            foreach (Transform child in dc.gameObject.transform)
              { 
-                ttt.gameObject.SetActive(true);
+                child.gameObject.SetActive(true);
              }
         }
         ChangeTerrainTexture();
@@ -627,8 +627,8 @@ public class CustomEnvironment : MonoBehaviour {
         bool RotationWasOn = false;
         if (PlayerPrefs.HasKey("PlacedObjectsCount-" + TrackIndex))
         {
-            int r = PlayerPrefs.GetInt("PlacedObjectsCount-" + TrackIndex);
-            for (int i = 0; i < r; i++)
+            int count = PlayerPrefs.GetInt("PlacedObjectsCount-" + TrackIndex);
+            for (int i = 0; i < count; i++)
             {
                 if (PlayerPrefs.HasKey("PlacedObjectsIndex" + i + "-" + TrackIndex))
                 {

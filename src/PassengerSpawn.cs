@@ -154,66 +154,66 @@ public class PassengerSpawn : MonoBehaviour
 
 	public void SpawnPassenger()
 	{
-		Vector3 vector3 = transform.position;
+		Vector3 spawnPosition = transform.position;
 		// Only the first matching flag applies, with the Subway scene checked before the engine's
 		// Subway setting; with no flag set, passengers appear at this transform's height.
 		if (Subway)
 		{
-			vector3.y -= 0.64f;
+			spawnPosition.y -= 0.64f;
 		}
 		else
 		{
             if (Engine.Subway)
             {
-                vector3.y -= 0.54f;
+                spawnPosition.y -= 0.54f;
             }
             else
             {
                 if (MountainPass)
                 {
-                    vector3.y -= 1f;
+                    spawnPosition.y -= 1f;
                 }
                 else
                 {
                     if (City)
                     {
-                        vector3.y -= 1.3f;
+                        spawnPosition.y -= 1.3f;
                     }
                     else
                     {
                         if (Airport)
                         {
-                            vector3.y -= 1f;
+                            spawnPosition.y -= 1f;
                         }
                         else
                         {
                             if (RollingHills)
                             {
-                                vector3.y -= 0.8f;
+                                spawnPosition.y -= 0.8f;
                             }
                             else
                             {
                                 if (EnglishCountry)
                                 {
-                                    vector3.y -= 0.5f;
+                                    spawnPosition.y -= 0.5f;
                                 }
                                 else
                                 {
                                     if (Desert)
                                     {
-                                        vector3.y -= 1.3f;
+                                        spawnPosition.y -= 1.3f;
                                     }
                                     else
                                     {
                                         if (Port)
                                         {
-                                            vector3.y -= 1f;
+                                            spawnPosition.y -= 1f;
                                         }
                                         else
                                         {
                                             if (IndianScene)
                                             {
-                                                vector3.y -= 0.9f;
+                                                spawnPosition.y -= 0.9f;
                                             }
                                         }
                                     }
@@ -227,38 +227,38 @@ public class PassengerSpawn : MonoBehaviour
 		// Random.Range with ints excludes the upper bound, so this yields 1 to 6 and each of the
 		// six prefabs is equally likely.
 		int randomInt = UnityEngine.Random.Range(1, 7);
-		GameObject GO2;
+		GameObject passenger;
 		if (randomInt == 1)
 		{
-			GO2 = Instantiate(PassengerPrefab, vector3, transform.rotation);
+			passenger = Instantiate(PassengerPrefab, spawnPosition, transform.rotation);
 		}
 		else
 		{
 			if (randomInt == 2)
 			{
-				GO2 = Instantiate(Passenger2Prefab, vector3, transform.rotation);
+				passenger = Instantiate(Passenger2Prefab, spawnPosition, transform.rotation);
 			}
 			else
 			{
 				if (randomInt == 3)
 				{
-					GO2 = Instantiate(Passenger3Prefab, vector3, transform.rotation);
+					passenger = Instantiate(Passenger3Prefab, spawnPosition, transform.rotation);
 				}
 				else
 				{
 					if (randomInt == 4)
 					{
-						GO2 = Instantiate(Passenger4Prefab, vector3, transform.rotation);
+						passenger = Instantiate(Passenger4Prefab, spawnPosition, transform.rotation);
 					}
 					else
 					{
 						if (randomInt == 5)
 						{
-							GO2 = Instantiate(Passenger5Prefab, vector3, transform.rotation);
+							passenger = Instantiate(Passenger5Prefab, spawnPosition, transform.rotation);
 						}
 						else
 						{
-							GO2 = Instantiate(Passenger6Prefab, vector3, transform.rotation);
+							passenger = Instantiate(Passenger6Prefab, spawnPosition, transform.rotation);
 						}
 					}
 				}
@@ -266,7 +266,7 @@ public class PassengerSpawn : MonoBehaviour
 		}
 		if (Engine.SelectedEngine == 47)
 		{
-			GO2.transform.localScale = new Vector3(0.66f, 0.66f, 0.66f);
+			passenger.transform.localScale = new Vector3(0.66f, 0.66f, 0.66f);
 		}
 		PassengerSpawned++;
 		// The score point is granted once, on the eleventh passenger, and the static flag stops it
@@ -343,7 +343,7 @@ public class PassengerSpawn : MonoBehaviour
 	{
 		// The delay is fixed when the coroutine starts, so changing waitTime later does not
 		// shorten a wait already running.
-		yield return new WaitForSeconds((float)waitTime);
+		yield return new WaitForSeconds(waitTime);
 		Spawn = true;
 	}
 
