@@ -3,11 +3,11 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>One test a job, played through the example's scenes as a player would.</summary>
-public class JobTests : GameTest
+/// <summary>What the game offers, one test each, played through the example's scenes as a player would.</summary>
+public class PlayTests : GameTest
 {
     [Fact]
-    public void Job01_DriveReverseBrakeAndRestartWithTheTenderAndCarsBehind()
+    public void DriveReverseBrakeAndRestartWithTheTenderAndCarsBehind()
     {
         TrainController train = Start();
         Press("w", 3);
@@ -41,7 +41,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job02_ChangeEngineAndCarsWithTheDriverHiddenInTheCab()
+    public void ChangeEngineAndCarsWithTheDriverHiddenInTheCab()
     {
         TrainController train = Start();
         var driver = Object.FindObjectOfType<DriverController>();
@@ -65,7 +65,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job03_CameraViewsWalkInsideCoachRearGroundFrontTopOutside()
+    public void CameraViewsWalkInsideCoachRearGroundFrontTopOutside()
     {
         TrainController train = Start();
         var driver = Object.FindObjectOfType<DriverController>().DriverModels[0];
@@ -80,7 +80,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job04_WeatherCyclesAndLightsToggle()
+    public void WeatherCyclesAndLightsToggle()
     {
         Start();
         GUIController gui = Scenes.Current.Gui;
@@ -110,7 +110,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job05_EngineSoundFollowsSpeedAndHornAndBellPlay()
+    public void EngineSoundFollowsSpeedAndHornAndBellPlay()
     {
         TrainController train = Start();
         SoundManager sound = train.MySoundManager[train.SelectedEngine];
@@ -140,7 +140,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job06_UncoupledCarsStayAndCoupleAgainWhenDrivenOnto()
+    public void UncoupledCarsStayAndCoupleAgainWhenDrivenOnto()
     {
         TrainController train = Start();
         Press("d", 5);
@@ -157,7 +157,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job07_PointsSendTheTrainOntoTheUpperTrack()
+    public void PointsSendTheTrainOntoTheUpperTrack()
     {
         TrainController train = Start();
         Host.Run("click ConnectionController.ToggleTrack");
@@ -169,7 +169,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job08_DerailOnACurveAtTopSpeedAndRecover()
+    public void DerailOnACurveAtTopSpeedAndRecover()
     {
         TrainController train = Start();
         int crashes = TrainController.Crashes;
@@ -184,7 +184,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job09_PassengersBoardAtTheStationWithTheDoorOpen()
+    public void PassengersBoardAtTheStationWithTheDoorOpen()
     {
         Start();
         Press("c", 2);
@@ -196,7 +196,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job10_DoubleEngineShowsOrFallsBackToOff()
+    public void DoubleEngineShowsOrFallsBackToOff()
     {
         TrainController train = Start();
         var doubles = Object.FindObjectOfType<DoubleEngineController>();
@@ -211,7 +211,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job11_ShuntingCarCouplesAndFollows()
+    public void ShuntingCarCouplesAndFollows()
     {
         TrainController train = Start("Shunting1");
         var car = GameObject.Find("ShuntingCar0").GetComponent<ShuntingController>();
@@ -227,7 +227,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job12_SignalsTurnRedAsTheTrainPassesAndGreenAfter()
+    public void SignalsTurnRedAsTheTrainPassesAndGreenAfter()
     {
         TrainController train = Start();
         var signal = Object.FindObjectOfType<SignalSwitcher>();
@@ -251,7 +251,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job13_RoadCarStandsWhileTheTrainIsAtTheCrossing()
+    public void RoadCarStandsWhileTheTrainIsAtTheCrossing()
     {
         TrainController train = Start();
         var road = Object.FindObjectOfType<CarRailCrossingController>();
@@ -270,7 +270,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job14_ScenerySeenNearAndFencesGoneBelowHigh()
+    public void ScenerySeenNearAndFencesGoneBelowHigh()
     {
         Start();
         Host.Wait(1);
@@ -293,7 +293,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job15_EditorPlacesUndoesSavesAndReloadsItemsAndTerrain()
+    public void EditorPlacesUndoesSavesAndReloadsItemsAndTerrain()
     {
         Host.Start("Menu3d");
         Host.Run("click TrackSelector.NextTrack");
@@ -331,7 +331,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job16_ClearAllEnvironmentsRemovesSavedPlacements()
+    public void ClearAllEnvironmentsRemovesSavedPlacements()
     {
         PlayerPrefsX.SetVector3("PlacedObjectsPosition3-2", new Vector3(1, 2, 3));
         PlayerPrefsX.SetBool("PlacedObjectsRotate3-2", true);
@@ -350,7 +350,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job17_AdSceneGoesOnToTheRequestedLevelOrTheMenu()
+    public void AdSceneGoesOnToTheRequestedLevelOrTheMenu()
     {
         Host.Start("AdScene");
         Assert.Equal("Menu3d", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
@@ -360,7 +360,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job18_ScoreCrashesAndDistanceShownAndPosted()
+    public void ScoreCrashesAndDistanceShownAndPosted()
     {
         PlayerPrefs.SetInt("Crashes", 3);
         PlayerPrefs.SetInt("DistanceTraveled", 100);
@@ -381,7 +381,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job19_AchievementsAndEngineRecordsAreKept()
+    public void AchievementsAndEngineRecordsAreKept()
     {
         TrainController train = Start();
         Host.Run("click CoupleController.ToggleCouple");
@@ -399,7 +399,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job20_BackToMenuSavesAndLoadsTheMenu()
+    public void BackToMenuSavesAndLoadsTheMenu()
     {
         TrainController train = Start();
         Press("d", 10);
@@ -412,7 +412,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job21_SceneHelpersOnTheFirstFrame()
+    public void SceneHelpersOnTheFirstFrame()
     {
         var log = new System.IO.StringWriter();
         System.IO.TextWriter stderr = System.Console.Error;
@@ -429,7 +429,7 @@ public class JobTests : GameTest
     }
 
     [Fact]
-    public void Job22_OppositeTrainMirrorsTheEngineAndLevelStartIsReported()
+    public void OppositeTrainMirrorsTheEngineAndLevelStartIsReported()
     {
         int sent = UnityEngine.Analytics.Analytics.Sent.Count;
         TrainController train = Start();
