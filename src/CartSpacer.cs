@@ -371,7 +371,7 @@ public class CartSpacer : MonoBehaviour
 
         }
 
-        float DistanceX = GetCustomDistance(Distance);
+        float CustomDistance = GetCustomDistance(Distance);
         float TenderOffset = 8.8f;
 
         foreach(SplineWalkerDistance walker in Carts)
@@ -389,7 +389,7 @@ public class CartSpacer : MonoBehaviour
 
             // With a tender, the first car is placed behind the tender instead of the engine, and
             // the tender is placed 8.8 behind the engine.
-            float d = Distance - trainController.TrainInformation.TrainInformation[trainController.SelectedEngine].SizeOffset + InitDistanceOffset - DistanceX;
+            float d = Distance - trainController.TrainInformation.TrainInformation[trainController.SelectedEngine].SizeOffset + InitDistanceOffset - CustomDistance;
             CartDistance(Carts[0], trainController.TenderController, d);
         }
         else

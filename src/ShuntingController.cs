@@ -86,25 +86,25 @@ public class ShuntingController : MonoBehaviour
             }
 
             // Get controllers from each shunting car
-            ShuntingController ShuntingController = ShuntingCar.GetComponent<ShuntingController>();
-            FlexibleCarSpacer FlexibleCarSpacer = ShuntingCar.GetComponent<FlexibleCarSpacer>();
+            ShuntingController OtherShuntingController = ShuntingCar.GetComponent<ShuntingController>();
+            FlexibleCarSpacer OtherFlexibleCarSpacer = ShuntingCar.GetComponent<FlexibleCarSpacer>();
 
             // Turn on shunting effects when another car is coupled to the train
-            if (ShuntingController.BackCoupledToTrain || ShuntingController.FrontCoupledToTrain)
+            if (OtherShuntingController.BackCoupledToTrain || OtherShuntingController.FrontCoupledToTrain)
             {
                 MyTrainController.Shunting = true;
             }
 
             // Couple Back
-            if (Vector3.Distance(MyFlexibleCarSpacer.RearCoupler.position, FlexibleCarSpacer.FrontCoupler.position) <= FrontCoupleDistance + 0.15f)
+            if (Vector3.Distance(MyFlexibleCarSpacer.RearCoupler.position, OtherFlexibleCarSpacer.FrontCoupler.position) <= FrontCoupleDistance + 0.15f)
             {
-                MyFlexibleCarSpacer.BackCoupledTo = FlexibleCarSpacer;
+                MyFlexibleCarSpacer.BackCoupledTo = OtherFlexibleCarSpacer;
             }
 
             // Couple Front
-            if (Vector3.Distance(MyFlexibleCarSpacer.FrontCoupler.position, FlexibleCarSpacer.RearCoupler.position) <= FrontCoupleDistance)
+            if (Vector3.Distance(MyFlexibleCarSpacer.FrontCoupler.position, OtherFlexibleCarSpacer.RearCoupler.position) <= FrontCoupleDistance)
             {
-                MyFlexibleCarSpacer.FrontCoupledTo = FlexibleCarSpacer;
+                MyFlexibleCarSpacer.FrontCoupledTo = OtherFlexibleCarSpacer;
             }
         }
 
